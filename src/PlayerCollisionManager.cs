@@ -51,7 +51,7 @@ public class PlayerCollisionManager : SingletonNotPersistent<PlayerCollisionMana
                 if (other.gameObject.GetComponent<ObstacleFightBehaviour>() != null && SingletonNotPersistent<PlayerStatusBehaviour>.Instance.IsGodMode)
                 {
                     other.gameObject.GetComponent<ObstacleFightBehaviour>().GetHit();
-                    gameObject.Recycle();
+                    other.gameObject.Recycle();
                     }
             }
         }

@@ -44,7 +44,7 @@ public abstract class SlideFromDownPopup : MonoBehaviour
             _storedBackgroundPos.y - Mathf.Abs(BackgroundDefaultOffset));
     }
 
-    public virtual void Open(object[] param)
+    public virtual void Open(params object[] param)
     {
         // Snapping down first keeps the slide distance fixed even if Open is called mid-animation.
         Background.transform.localPosition = new Vector2(_storedBackgroundPos.x,

@@ -111,7 +111,7 @@ public class UIMain : Singleton<UIMain>
     /// already open deactivates it and then reactivates it, which reruns its OnDisable and
     /// OnEnable. param is only passed to Shop and Achievements; the other screens ignore it.
     /// </summary>
-    public void ChangeScreen(Screen screen, object[] param = null)
+    public void ChangeScreen(Screen screen, params object[] param)
     {
         if (CurrentScreen != null)
         {
@@ -185,7 +185,7 @@ public class UIMain : Singleton<UIMain>
     /// <summary>
     /// Opening a popup that is already open still calls Open again, but it is not listed twice.
     /// </summary>
-    public void OpenPopup(Popup popup, object[] param = null)
+    public void OpenPopup(Popup popup, params object[] param)
     {
         if (!CurrentPopups.Contains(popup))
             CurrentPopups.Add(popup);

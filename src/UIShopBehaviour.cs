@@ -78,7 +78,7 @@ public class UIShopBehaviour : SingletonNotPersistent<UIShopBehaviour>
     /// </summary>
     public void Init(object[] param = null)
     {
-        if (param == null) return;
+        if (param == null || param.Length == 0) return;
 
         TabType tabType = (TabType)param[0];
 

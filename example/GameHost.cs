@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Lean;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Plays the engine's part: registers the scenes, runs frames and turns a player's actions (clicks,
+/// toggles, swipes) into the engine's input. Shared by the console program and the tests.
+/// </summary>
+public static class GameHost
+{
+    public const float FrameTime = 1f / 30f;
+
+    /// <summary>Resets the engine, registers the scenes and loads the menu.</summary>
+    public static void Start()
+    {
+        EngineHost.Reset();
+        EngineHost.RegisterScene("Menu", MenuScene.Create);
+        EngineHost.RegisterScene("Volume1", () => LevelScene.Create(GameStylesPack.GameStylePack.GameStylesPack1));
+        EngineHost.RegisterScene("Volume2", () => LevelScene.Create(GameStylesPack.GameStylePack.GameStylesPack2));
+        SceneManager.LoadScene("Menu");
+        EngineHost.Step(FrameTime);
+    }
+
+    public static void Wait(float seconds)
+    {
+        EngineHost.Run(seconds, FrameTime);
+    }
+
+    /// <summary>Active objects with that name, the newest first.</summary>
+    public static GameObject Find(string name)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Transform>().LastOrDefault(t => t.name == name)?.gameObject;
+    }
+
+    /// <summary>Clicks the active object of that name, as a tap on it would.</summary>
+    public static bool Click(string name)
+    {
+        var go = Find(name);
+        var handler = go?.GetComponent<IPointerClickHandler>();
+        if (handler == null)
+            return false;
+        handler.OnPointerClick(new PointerEventData { hovered = new List<GameObject> { go } });
+        return true;
+    }
+
+    public static bool SetToggle(string name, bool isOn)
+    {
+        var toggle = Find(name)?.GetComponent<Toggle>();
+        if (toggle == null)
+            return false;
+        toggle.isOn = isOn;
+        return true;
+    }
+
+    /// <summary>Taps a style tile on the style selection screen.</summary>
+    public static bool TapStyle(MapStyle style)
+    {
+        var tile = UnityEngine.Object.FindObjectsOfType<UIGameStyle>().FirstOrDefault(t => t.Style == style);
+        if (tile == null)
+            return false;
+        tile.OnPointerClick(new PointerEventData { hovered = new List<GameObject> { tile.gameObject } });
+        return true;
+    }
+
+    /// <summary>A finger on the left half of the screen moving up or down (it stays down until Release).</summary>
+    public static void Swipe(bool up)
+    {
+        var start = new Vector2(Screen.width * 0.25f, Screen.height * 0.5f);
+        LeanTouch.PressFinger(0, start);
+        LeanTouch.MoveFinger(0, start + new Vector2(0, up ? 200 : -200));
+    }
+
+    public static void Release()
+    {
+        LeanTouch.ReleaseFinger(0);
+    }
+
+    /// <summary>
+    /// A swipe that starts on the right half of the screen and crosses the nearest enemy ahead of the
+    /// player (or empty space when there is none).
+    /// </summary>
+    public static void AttackSwipe()
+    {
+        var camera = Camera.main;
+        var player = UnityEngine.Object.FindObjectOfType<PlayerMovement>();
+        var enemy = UnityEngine.Object.FindObjectsOfType<ObstacleFightBehaviour>()
+            .Where(e => e.transform.position.x > player.transform.position.x - 1)
+            .OrderBy(e => e.transform.position.x).FirstOrDefault();
+        Vector2 target = enemy != null
+            ? (Vector2)camera.WorldToScreenPoint(enemy.transform.position + new Vector3(0, 0.75f, 0))
+            : new Vector2(Screen.width * 0.75f, Screen.height * 0.5f);
+        LeanTouch.PressFinger(1, new Vector2(Math.Max(target.x + 150, Screen.width * 0.5f + 10), target.y + 150));
+        LeanTouch.MoveFinger(1, target - new Vector2(150, 150));
+        LeanTouch.ReleaseFinger(1);
+    }
+
+    /// <summary>What a player would see: the screen, open popups and their texts, balances and the run.</summary>
+    public static string Show()
+    {
+        var main = Singleton<UIMain>.Instance;
+        var sb = new StringBuilder();
+        sb.AppendLine("Screen: " + (main.CurrentScreen?.ToString() ?? "-") + (Find("SplashImage") != null ? " (splash)" : "")
+            + (Singleton<UILoadingBehaviour>.Instance.Loading ? " (loading)" : ""));
+        sb.AppendLine("Coins: " + Singleton<CoinsManager>.Instance.Coins + "  Manga: " + Singleton<MangaItemManager>.Instance.Mangas);
+        foreach (var popup in main.CurrentPopups)
+            Describe(sb, "Popup " + popup, Find(popup + "Popup"));
+        if (main.CurrentScreen != null)
+            Describe(sb, "On screen", Find(main.CurrentScreen + "Screen"));
+
+        var player = UnityEngine.Object.FindObjectOfType<PlayerMovement>();
+        if (player != null)
+        {
+            var status = player.GetComponent<PlayerStatusBehaviour>();
+            var animator = player.GetComponent<PlayerAnimatorController>();
+            var boosters = Enum.GetValues(typeof(BoosterType)).Cast<BoosterType>().Where(t => Singleton<BoosterManager>.Instance.IsBoosterActive(t));
+            var p = player.transform.position;
+            sb.AppendLine($"Run: map {SingletonNotPersistent<MapManager>.Instance.CurrentMapStyle}, {Find("Percent")?.GetComponent<Text>()?.text ?? "?"}%, "
+                + $"lives {Singleton<BoosterManager>.Instance.GetBooster(BoosterType.Life).CurrentAmount}, boosters [{string.Join(", ", boosters)}]");
+            sb.AppendLine($"Player: x {p.x:0.0} y {p.y:0.0}, speed {player.Rigidbody2D.velocity.x:0.0}, {animator.CurrentSkeletonAnimationState}"
+                + (player.Sliding ? ", sliding" : "") + (status.IsDead ? ", dead" : "") + (status.IsImmortal ? ", shield" : "")
+                + (status.IsGodMode ? ", god mode" : "") + (Singleton<PauseGameManager>.Instance.Paused ? ", paused" : ""));
+            var hint = SingletonNotPersistent<UITutorialBehaviour>.Instance.Hints.FirstOrDefault(h => h.activeSelf);
+            if (hint != null)
+                sb.AppendLine("Tutorial: " + hint.GetComponent<Text>().text);
+        }
+        return sb.ToString();
+    }
+
+    private static void Describe(StringBuilder sb, string title, GameObject root)
+    {
+        if (root == null)
+            return;
+        var items = new List<string>();
+        foreach (var component in root.GetComponentsInChildren<Component>())
+        {
+            if (component is Text text && text.text.Length > 0 && text.transform.parent?.GetComponent<Button>() == null)
+                items.Add("\"" + text.text + "\"");
+            else if (component is Button button)
+                items.Add("[" + button.name + (button.interactable ? "" : " off") + "]");
+            else if (component is Toggle toggle)
+                items.Add("(" + toggle.name + (toggle.isOn ? " on" : " off") + ")");
+        }
+        sb.AppendLine(title + ": " + string.Join(" ", items));
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using AchievementsSuite;
+using UnityEngine;
+
+[Serializable]
+public class AchievementIcon
+{
+    public AchievementKey AchievementInGameKey;
+    public Sprite Icon;
+}

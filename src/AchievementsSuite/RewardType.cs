@@ -1,0 +1,8 @@
+namespace AchievementsSuite
+{
+    public enum RewardType
+    {
+        Coins,
+        Manga
+    }
+}

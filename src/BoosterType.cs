@@ -1,0 +1,7 @@
+public enum BoosterType
+{
+    Magnet,
+    Double,
+    GodMode,
+    Life
+}

@@ -1,0 +1,7 @@
+public enum Side
+{
+    Top,
+    Bottom,
+    Left,
+    Right
+}
