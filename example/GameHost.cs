@@ -20,6 +20,7 @@ public static class GameHost
     public static void Start()
     {
         EngineHost.Reset();
+        _shownUrls = _shownShares = _shownAds = 0;
         EngineHost.RegisterScene("Menu", MenuScene.Create);
         EngineHost.RegisterScene("Volume1", () => LevelScene.Create(GameStylesPack.GameStylePack.GameStylesPack1));
         EngineHost.RegisterScene("Volume2", () => LevelScene.Create(GameStylesPack.GameStylePack.GameStylesPack2));
@@ -95,12 +96,20 @@ public static class GameHost
         Vector2 target = enemy != null
             ? (Vector2)camera.WorldToScreenPoint(enemy.transform.position + new Vector3(0, 0.75f, 0))
             : new Vector2(Screen.width * 0.75f, Screen.height * 0.5f);
-        LeanTouch.PressFinger(1, new Vector2(Math.Max(target.x + 150, Screen.width * 0.5f + 10), target.y + 150));
-        LeanTouch.MoveFinger(1, target - new Vector2(150, 150));
+        var start = new Vector2(Math.Max(target.x + 150, Screen.width * 0.5f + 10), target.y + 150);
+        LeanTouch.PressFinger(1, start);
+        LeanTouch.MoveFinger(1, target + (target - start));
         LeanTouch.ReleaseFinger(1);
     }
 
-    /// <summary>What a player would see: the screen, open popups and their texts, balances and the run.</summary>
+    private static int _shownUrls;
+    private static int _shownShares;
+    private static int _shownAds;
+
+    /// <summary>
+    /// What a player would see: the screen, open popups and their texts, balances, what opened outside
+    /// the game (mail, store, sharing, ads) since the last call, and the run.
+    /// </summary>
     public static string Show()
     {
         var main = Singleton<UIMain>.Instance;
@@ -112,6 +121,15 @@ public static class GameHost
             Describe(sb, "Popup " + popup, Find(popup + "Popup"));
         if (main.CurrentScreen != null)
             Describe(sb, "On screen", Find(main.CurrentScreen + "Screen"));
+
+        var outside = Application.OpenedUrls.Skip(_shownUrls).Select(url => "opened " + url)
+            .Concat(Facebook.Unity.FB.SharedLinks.Skip(_shownShares).Select(link => "shared " + link))
+            .Concat(UnityEngine.Advertisements.Advertisement.Shown.Skip(_shownAds).Select(ad => "ad " + ad)).ToList();
+        _shownUrls = Application.OpenedUrls.Count;
+        _shownShares = Facebook.Unity.FB.SharedLinks.Count;
+        _shownAds = UnityEngine.Advertisements.Advertisement.Shown.Count;
+        if (outside.Count > 0)
+            sb.AppendLine("Outside the game: " + string.Join("; ", outside));
 
         var player = UnityEngine.Object.FindObjectOfType<PlayerMovement>();
         if (player != null)

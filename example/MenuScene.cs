@@ -284,8 +284,10 @@ public static class MenuScene
                 tileGo.transform.localPosition = new Vector3(400 * tiles.Count, 0, 0);
                 var tile = tileGo.Add<UIGameStyle>();
                 tile.Style = style.Style;
-                tile.OpenStyleLockAnimGo = UiNode("UnlockAnimation", tileGo.transform, false);
-                Field(tile, "_lockedImage", Image("Locked", tileGo.transform).gameObject);
+                var locked = Image("Locked", tileGo.transform).gameObject;
+                // The unlock animation plays on the lock, so it hides with it once the style is bought.
+                tile.OpenStyleLockAnimGo = UiNode("UnlockAnimation", locked.transform, false);
+                Field(tile, "_lockedImage", locked);
                 tiles.Add(tile);
             }
             Field(view, "_packs", tiles.ToArray());

@@ -37,7 +37,14 @@ public static class Program
         {
             if (line.Trim() == "quit")
                 break;
-            Execute(line);
+            try
+            {
+                Execute(line);
+            }
+            catch (FormatException)
+            {
+                Console.WriteLine(Help);
+            }
         }
         return 0;
     }

@@ -29,7 +29,7 @@ public class CollectableBehaviour : MonoBehaviour
         switch (Type)
         {
             case ItemType.Coin:
-                FlyingCoinPrefab.Spawn(null, transform.position);
+                FlyingCoinPrefab.Spawn(SingletonNotPersistent<UIGameScreen>.Instance.Transform).transform.position = transform.position;
                 Singleton<SoundManagerController>.Instance.PlayFx(SoundManagerController.FxType.PickUpCoins);
                 break;
             case ItemType.Manga:

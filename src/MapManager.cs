@@ -114,13 +114,13 @@ public class MapManager : SingletonNotPersistent<MapManager>
     }
 
     /// <summary>
-    /// The closing section is laid out: the end trigger, off until now, goes at its start and the
+    /// The closing section is laid out: the end trigger, off until now, goes at its end and the
     /// frame closes on the right.
     /// </summary>
     private void OnMapSpawned(MapBehaviour map)
     {
         var closing = map.MapObjects[map.MapObjects.Count - 1];
-        map.TriggerEndMapBehaviour.transform.position = closing.Corners[0].position;
+        map.TriggerEndMapBehaviour.transform.position = closing.Corners[1].position;
         map.TriggerEndMapBehaviour.gameObject.SetActive(true);
         map.PlaceRightWidthPointMap();
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Trigger at the start of a map's closing section: the player reaching it has finished the map.
+/// Trigger at the end of a map's closing section: the player reaching it has finished the map.
 /// </summary>
 public class TriggerEndMapBehaviour : MonoBehaviour
 {

@@ -39,9 +39,9 @@ public class UIAchievementBehaviour : MonoBehaviour
 
     private void GetRewardButtonClicked()
     {
-        // The popup opens only while the manager reports completed achievements. It shows just
-        // this row's achievement.
-        if (AchievementsSuiteManager.HasCompletedAchievements())
+        // The popup opens only while this row's reward is still to take, and shows just this row's
+        // achievement.
+        if (_achievement.NeedToTakeAfterComplete)
         {
             UIMain.Instance.OpenPopup(
                 UIMain.Popup.AchievementCompleted,

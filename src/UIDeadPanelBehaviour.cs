@@ -28,6 +28,8 @@ public class UIDeadPanelBehaviour :SingletonNotPersistent<UIDeadPanelBehaviour>
 	public RectTransform StuffHolder;
 	public RectTransform ButtonsHolder;
 
+    private GameManager _savedRun;
+
     private void OnEnable()
     {
         // The free-manga button appears only when a rewarded ad is ready and the timer still has
@@ -35,7 +37,11 @@ public class UIDeadPanelBehaviour :SingletonNotPersistent<UIDeadPanelBehaviour>
         GetForFreeButton.gameObject.SetActive(Singleton<AdsManager>.Instance.IsReadyRewardedAd() && Singleton<TimerToShowFreeButtonBehaviour>.Instance.Amount > 0);
 
         Singleton<AnalyticsManager>.Instance.LogScreen("Dead");
-        Singleton<SaveManager>.Instance.SaveEndGame();
+        // Coming back from the achievements screen is the same finished run: it is saved, and the
+        // arrival popups below open, only once.
+        bool newRun = _savedRun != SingletonNotPersistent<GameManager>.Instance;
+        _savedRun = SingletonNotPersistent<GameManager>.Instance;
+        if (newRun) Singleton<SaveManager>.Instance.SaveEndGame();
 
         MangaAmountText.SubscribeToText(Singleton<MangaItemManager>.Instance.Mangas);
         CoinsAmountText.SubscribeToText(Singleton<CoinsManager>.Instance.Coins);
@@ -49,6 +55,7 @@ public class UIDeadPanelBehaviour :SingletonNotPersistent<UIDeadPanelBehaviour>
         AchievementsButton.onClick.AddListener(AchievementsButtonClicked);
 
         Singleton<SoundManagerController>.Instance.PlayBackgroundMusic(SoundManagerController.MenuType.EndGame);
+        if (!newRun) return;
         
         // At most one thing opens on arrival, in this priority: unclaimed achievements, then the
         // rate-us check, then an interstitial once the game countdown reaches zero.

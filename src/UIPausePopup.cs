@@ -72,7 +72,7 @@ public class UIPausePopup : SlideFromDownPopup
     /// </summary>
     private void Close(Action onComplete = null)
     {
-        Hide(() =>
+        Singleton<UIMain>.Instance.ClosePopup(UIMain.Popup.Pause, () =>
         {
             if (onComplete != null)
             {

@@ -108,7 +108,7 @@ namespace DG.Tweening
 
         private static void Finish(Tween tween)
         {
-            Call(() => tween.Apply(1f));
+            Call(() => tween.Apply(tween.Ease == null ? 1f : tween.Ease.Evaluate(1f)));
             Call(tween.UpdateCallback);
             Call(tween.CompleteCallback);
         }

@@ -20,10 +20,23 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) => _listeners.Remove(call);
         public void RemoveAllListeners() => _listeners.Clear();
 
+        /// <summary>A listener that throws is logged and the others still run, as in the engine.</summary>
         public void Invoke()
         {
             foreach (var listener in _listeners.ToArray())
-                listener();
+                Call(() => listener());
+        }
+
+        internal static void Call(Action call)
+        {
+            try
+            {
+                call();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
     }
 
@@ -37,7 +50,7 @@ namespace UnityEngine.Events
         public void Invoke(T0 arg0)
         {
             foreach (var listener in _listeners.ToArray())
-                listener(arg0);
+                UnityEvent.Call(() => listener(arg0));
         }
     }
 }
