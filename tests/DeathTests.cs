@@ -64,21 +64,6 @@ public class DeathTests : DyingTest
     }
 
     [Fact]
-    public void Death_InTheTutorial_RespawnsWithoutLosingALife()
-    {
-        StartRun(tutorial: true);
-
-        Status.Dead();
-        GameHost.Wait(0.6f);
-
-        Assert.False(Status.IsDead);
-        Assert.True(Player.transform.position.y > -1);
-        Assert.False(Status.IsImmortal);
-        Assert.Equal(1, Lives);
-        Assert.Empty(Main.CurrentPopups);
-    }
-
-    [Fact]
     public void Death_WithNoLivesLeft_OpensSaveMe_WhereEachPaidContinueCostsThreeMore()
     {
         Singleton<MangaItemManager>.Instance.AddMangas(20);

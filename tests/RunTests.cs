@@ -341,6 +341,7 @@ public class RunTests : GameTest
         Assert.False(Player.GetComponent<PlayerStatusBehaviour>().IsDead);
         Assert.Equal(-13, Player.transform.position.x, 0);
         Assert.Equal(1, Boosters.GetBooster(BoosterType.Life).CurrentAmount.Value);
+        Assert.False(Player.GetComponent<PlayerStatusBehaviour>().IsImmortal);
 
         Place(10);
         GameHost.Wait(0.1f);

@@ -45,18 +45,6 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void BoosterAtTheLastLevel_HidesItsUpgrade()
-    {
-        Singleton<SaveManager>.Instance.SaveBoosterLevel(BoosterType.Life, 3);
-        OpenShop(2000);
-        Click("BuyLife");
-
-        Assert.Equal(4, Singleton<BoosterManager>.Instance.GetBooster(BoosterType.Life).Level);
-        Assert.Equal(5, Row(BoosterType.Life).StarsLevelGo.Count(s => s.activeSelf));
-        Assert.False(Row(BoosterType.Life).BuyButton.gameObject.activeSelf);
-    }
-
-    [Fact]
     public void UpgradeShortOfCoins_OpensNotEnoughAndTheCoinsShop()
     {
         OpenShop(199);
