@@ -41,9 +41,9 @@ public static class Program
             {
                 Execute(line);
             }
-            catch (FormatException)
+            catch (Exception e)
             {
-                Console.WriteLine(Help);
+                Console.WriteLine("Cannot do that: " + e.Message);
             }
         }
         return 0;
