@@ -276,7 +276,6 @@ public static class MenuScene
             view.ScrollRect = scrollGo.Add<ScrollRect>();
             view.Content = UiNode("Content", scrollGo.transform).transform;
             view.ContentRcTr = (RectTransform)view.Content;
-            view.ScrollRect.content = view.ContentRcTr;
             var tiles = new List<UIGameStyle>();
             foreach (var style in pack.Value)
             {

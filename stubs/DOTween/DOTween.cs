@@ -19,7 +19,6 @@ namespace DG.Tweening
 
     public enum RotateMode
     {
-        Fast,
         FastBeyond360
     }
 
@@ -70,17 +69,7 @@ namespace DG.Tweening
             return tween;
         }
 
-        internal static int Kill(object target, bool complete)
-        {
-            var killed = _tweens.FindAll(t => t.Target == target);
-            foreach (var tween in killed)
-            {
-                _tweens.Remove(tween);
-                if (complete)
-                    Finish(tween);
-            }
-            return killed.Count;
-        }
+        internal static void Kill(object target) => _tweens.RemoveAll(t => t.Target == target);
 
         private static void Update(float deltaTime, float unscaledDeltaTime)
         {
@@ -129,27 +118,25 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         /// <summary>Kills every tween whose target is this component.</summary>
-        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
+        public static void DOKill(this Component target) => DOTween.Kill(target);
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
             var start = target.position;
-            return DOTween.Add(target, duration, (endValue - start).magnitude, p => target.position = Snap(Vector3.LerpUnclamped(start, endValue, p), snapping));
+            return DOTween.Add(target, duration, (endValue - start).magnitude, p => target.position = Vector3.LerpUnclamped(start, endValue, p));
         }
 
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
             var start = target.localPosition;
-            return DOTween.Add(target, duration, (endValue - start).magnitude, p => target.localPosition = Snap(Vector3.LerpUnclamped(start, endValue, p), snapping));
+            return DOTween.Add(target, duration, (endValue - start).magnitude, p => target.localPosition = Vector3.LerpUnclamped(start, endValue, p));
         }
 
-        /// <summary>Turns the z angle; Fast takes the shorter way round, FastBeyond360 goes the whole way to endValue.</summary>
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        /// <summary>Turns the z angle the whole way to endValue (FastBeyond360).</summary>
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
-            float start = target.eulerAngles.z, end = endValue.z;
-            if (mode == RotateMode.Fast)
-                end = start + ((end - start) % 360f + 540f) % 360f - 180f;
-            return Float(target, start, end, duration, z => target.eulerAngles = new Vector3(0, 0, z));
+            float start = target.eulerAngles.z;
+            return Float(target, start, endValue.z, duration, z => target.eulerAngles = new Vector3(0, 0, z));
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) =>
@@ -166,9 +153,6 @@ namespace DG.Tweening
 
         private static Tweener Float(Component target, float start, float end, float duration, Action<float> set) =>
             DOTween.Add(target, duration, Math.Abs(end - start), p => set(Mathf.LerpUnclamped(start, end, p)));
-
-        private static Vector3 Snap(Vector3 v, bool snapping) =>
-            snapping ? new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z)) : v;
     }
 
     public static class TweenSettingsExtensions

@@ -1,4 +1,4 @@
-// Stand-in for the DevToDev analytics SDK (DevToDev): events are recorded and logged, nothing is sent.
+// Stand-in for the DevToDev analytics SDK (DevToDev): events are recorded in the log, nothing is sent.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,14 +23,6 @@ namespace DevToDev
 
     public static class Analytics
     {
-        /// <summary>Every event recorded, one readable line each, newest last.</summary>
-        public static readonly List<string> Events = new List<string>();
-
-        static Analytics()
-        {
-            EngineHost.Resetting += Events.Clear;
-        }
-
         public static void CustomEvent(string eventName, CustomEventParams eventParams = null) =>
             Record(eventName + (eventParams == null ? "" : " (" + eventParams + ")"));
 
@@ -40,10 +32,6 @@ namespace DevToDev
         public static void InAppPurchase(string purchaseId, string purchaseType, int purchaseAmount, int purchasePrice, string purchaseCurrency) =>
             Record("InAppPurchase " + purchaseId + " " + purchaseType + " x" + purchaseAmount + " for " + purchasePrice + " " + purchaseCurrency);
 
-        private static void Record(string line)
-        {
-            Events.Add(line);
-            Debug.Log("DevToDev: " + line);
-        }
+        private static void Record(string line) => Debug.Log("DevToDev: " + line);
     }
 }

@@ -15,9 +15,6 @@ namespace Facebook.Unity
             EngineHost.Resetting += SharedLinks.Clear;
         }
 
-        public static bool IsLoggedIn => false;
-
-        public static void ShareLink(Uri contentURL, string contentTitle = "", string contentDescription = "", Uri photoURL = null) =>
-            SharedLinks.Add(contentURL.ToString());
+        public static void ShareLink(Uri contentURL) => SharedLinks.Add(contentURL.ToString());
     }
 }

@@ -25,7 +25,7 @@ namespace Lean
     {
         private static readonly Dictionary<int, LeanFinger> _fingers = new Dictionary<int, LeanFinger>();
 
-        public static event Action<LeanFinger> OnFingerDown, OnFingerSet, OnFingerUp;
+        public static event Action<LeanFinger> OnFingerSet, OnFingerUp;
 
         static LeanTouch()
         {
@@ -36,7 +36,6 @@ namespace Lean
         {
             var finger = new LeanFinger { Index = index, StartScreenPosition = screenPosition, LastScreenPosition = screenPosition, ScreenPosition = screenPosition };
             _fingers[index] = finger;
-            OnFingerDown?.Invoke(finger);
             OnFingerSet?.Invoke(finger);
         }
 

@@ -67,7 +67,7 @@ namespace Spine
         }
 
         public Animation Animation { get; }
-        public float EndTime { get => endTime; set => endTime = value; }
+        public float EndTime => endTime;
     }
 
     public class AnimationState

@@ -10,10 +10,6 @@ namespace UniRx
         private readonly List<IObserver<T>> _observers = new List<IObserver<T>>();
         private T _value;
 
-        public ReactiveProperty() { }
-
-        public ReactiveProperty(T initialValue) { _value = initialValue; }
-
         /// <summary>Setting a different value notifies every subscriber.</summary>
         public T Value
         {

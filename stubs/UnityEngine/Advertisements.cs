@@ -43,7 +43,7 @@ namespace UnityEngine.Advertisements
 
         public static bool isInitialized { get; private set; }
 
-        public static void Initialize(string gameId, bool testMode = false) => isInitialized = true;
+        public static void Initialize(string gameId) => isInitialized = true;
 
         public static bool IsReady(string placementId = null) => Ready;
 

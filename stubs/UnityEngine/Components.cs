@@ -21,7 +21,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public string sortingLayerName = "Default";
-        public bool enabled = true;
 
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
@@ -94,7 +93,6 @@ namespace UnityEngine
     public class CanvasGroup : Component
     {
         public float alpha = 1f;
-        public bool interactable = true;
     }
 
     public struct Keyframe
@@ -111,9 +109,6 @@ namespace UnityEngine
         public Keyframe[] keys;
 
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 
         public float Evaluate(float time)
         {
@@ -137,8 +132,7 @@ namespace UnityEngine
     public enum WrapMode
     {
         Default = 0,
-        Once = 1,
-        Loop = 2
+        Once = 1
     }
 
     public class AnimationEvent
@@ -163,7 +157,6 @@ namespace UnityEngine
     {
         public AnimationClip clip;
         private readonly Dictionary<string, LegacyAnimationState> _states = new Dictionary<string, LegacyAnimationState>();
-        [NonSerialized] public string playing;
 
         public LegacyAnimationState this[string name]
         {
@@ -175,11 +168,7 @@ namespace UnityEngine
             }
         }
 
-        public bool Play(string animation)
-        {
-            playing = animation;
-            return clip != null;
-        }
+        public bool Play(string animation) => clip != null;
     }
 
     public enum AnimatorUpdateMode
@@ -242,14 +231,13 @@ namespace UnityEngine
         public bool loop;
         [NonSerialized] private bool _playing;
         [NonSerialized] private bool _paused;
-        [NonSerialized] public float time;
+        [NonSerialized] private float _time;
 
         public bool isPlaying => _playing && !_paused;
-        public bool IsPaused => _playing && _paused;
 
         public void Play()
         {
-            time = 0;
+            _time = 0;
             _playing = true;
             _paused = false;
         }
@@ -262,11 +250,11 @@ namespace UnityEngine
         {
             if (!isPlaying)
                 return;
-            time += unscaledDeltaTime * pitch;
-            if (clip == null || time >= clip.length)
+            _time += unscaledDeltaTime * pitch;
+            if (clip == null || _time >= clip.length)
             {
                 if (loop && clip != null)
-                    time %= clip.length;
+                    _time %= clip.length;
                 else
                     _playing = false;
             }
@@ -275,14 +263,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
+        public static int width => 1920;
+        public static int height => 1080;
     }
 
     public static class Application
@@ -291,7 +273,6 @@ namespace UnityEngine
         public static readonly List<string> OpenedUrls = new List<string>();
 
         public static bool isShowingSplashScreen => false;
-        public static string persistentDataPath => PlayerPrefs.Folder;
 
         public static void OpenURL(string url) => OpenedUrls.Add(url);
     }
@@ -299,27 +280,27 @@ namespace UnityEngine
     /// <summary>Saved settings, kept in a file in the folder that GAME_PREFS_DIR names (default .prefs in the working folder).</summary>
     public static class PlayerPrefs
     {
-        private static Dictionary<string, string> _values;
+        private static Dictionary<string, int> _values;
 
-        internal static string Folder => Environment.GetEnvironmentVariable("GAME_PREFS_DIR") is string dir && dir.Length > 0
+        private static string Folder => Environment.GetEnvironmentVariable("GAME_PREFS_DIR") is string dir && dir.Length > 0
             ? dir : Path.Combine(Directory.GetCurrentDirectory(), ".prefs");
 
         private static string FilePath => Path.Combine(Folder, "playerprefs.txt");
 
-        private static Dictionary<string, string> Values
+        private static Dictionary<string, int> Values
         {
             get
             {
                 if (_values != null)
                     return _values;
-                _values = new Dictionary<string, string>();
+                _values = new Dictionary<string, int>();
                 if (File.Exists(FilePath))
                 {
                     foreach (var line in File.ReadAllLines(FilePath))
                     {
                         int tab = line.IndexOf('\t');
-                        if (tab > 0)
-                            _values[Uri.UnescapeDataString(line.Substring(0, tab))] = Uri.UnescapeDataString(line.Substring(tab + 1));
+                        if (tab > 0 && int.TryParse(line.Substring(tab + 1), out var value))
+                            _values[line.Substring(0, tab)] = value;
                     }
                 }
                 return _values;
@@ -329,39 +310,16 @@ namespace UnityEngine
         /// <summary>Forgets the values read so far, so the next access reads the file of the current folder.</summary>
         internal static void Reload() => _values = null;
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) =>
-            Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
-        public static void SetInt(string key, int value) => Set(key, value.ToString());
-        public static void SetFloat(string key, float value) => Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        public static void SetString(string key, string value) => Set(key, value);
+        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var value) ? value : defaultValue;
 
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
-        private static void Set(string key, string value)
+        /// <summary>Each change is written to the file at once.</summary>
+        public static void SetInt(string key, int value)
         {
             Values[key] = value;
-            Save();
-        }
-
-        public static void Save()
-        {
             Directory.CreateDirectory(Folder);
             var lines = new List<string>();
             foreach (var pair in Values)
-                lines.Add(Uri.EscapeDataString(pair.Key) + "\t" + Uri.EscapeDataString(pair.Value));
+                lines.Add(pair.Key + "\t" + pair.Value);
             File.WriteAllLines(FilePath, lines);
         }
     }

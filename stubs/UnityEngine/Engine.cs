@@ -511,7 +511,6 @@ namespace UnityEngine
             var dst = src.transform is RectTransform ? new GameObject(src.name, typeof(RectTransform)) : new GameObject(src.name);
             dst._activeSelf = src._activeSelf;
             dst.tag = src.tag;
-            dst.layer = src.layer;
             dst.transform.SetParent(parent, false);
             map[src] = dst;
             map[src.transform] = dst.transform;
@@ -612,10 +611,9 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour Owner;
-        internal readonly Stack<IEnumerator> Routines = new Stack<IEnumerator>();
+        internal IEnumerator Routine;
         internal object Waiting;
         internal float ResumeAt;
-        internal bool Realtime;
         internal bool Done;
         internal int LastFrame;
     }
@@ -626,8 +624,7 @@ namespace UnityEngine
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { Owner = owner, LastFrame = Time.frameCount };
-            co.Routines.Push(routine);
+            var co = new Coroutine { Owner = owner, Routine = routine, LastFrame = Time.frameCount };
             Advance(co);
             if (!co.Done)
                 _running.Add(co);
@@ -681,50 +678,30 @@ namespace UnityEngine
                     return Time.time >= co.ResumeAt;
                 case WaitForSecondsRealtime _:
                     return Time.realtimeSinceStartup >= co.ResumeAt;
-                case AsyncOperation op:
-                    return op.isDone;
-                case Coroutine other:
-                    return other.Done;
                 default:
                     return true;
             }
         }
 
+        /// <summary>Runs the routine to its next yield: null or a number waits a frame, the two waits their time.</summary>
         private static void Advance(Coroutine co)
         {
-            while (!co.Done)
+            try
             {
-                var top = co.Routines.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    co.Done = true;
-                    return;
-                }
-                if (!moved)
-                {
-                    co.Routines.Pop();
-                    co.Done = co.Routines.Count == 0;
-                    continue;
-                }
-                var yielded = top.Current;
-                if (yielded is IEnumerator nested)
-                {
-                    co.Routines.Push(nested);
-                    continue;
-                }
-                co.Waiting = yielded;
-                if (yielded is WaitForSeconds w)
-                    co.ResumeAt = Time.time + w.Seconds;
-                else if (yielded is WaitForSecondsRealtime r)
-                    co.ResumeAt = Time.realtimeSinceStartup + r.Seconds;
-                return;
+                co.Done = !co.Routine.MoveNext();
             }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                co.Done = true;
+            }
+            if (co.Done)
+                return;
+            co.Waiting = co.Routine.Current;
+            if (co.Waiting is WaitForSeconds w)
+                co.ResumeAt = Time.time + w.Seconds;
+            else if (co.Waiting is WaitForSecondsRealtime r)
+                co.ResumeAt = Time.realtimeSinceStartup + r.Seconds;
         }
     }
 
@@ -734,7 +711,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
 
@@ -744,13 +720,12 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-            unscaledTime += dt;
             realtimeSinceStartup += dt;
         }
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0;
+            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0;
             timeScale = 1f;
             frameCount = 0;
         }

@@ -31,8 +31,6 @@ namespace UnityEngine
         public override int GetHashCode() => _instanceId;
         public override string ToString() => name;
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             if (original is GameObject go)
@@ -46,18 +44,7 @@ namespace UnityEngine
             return original;
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var clone = Instantiate(original, null);
-            var tr = clone is GameObject g ? g.transform : ((Component)(Object)clone).transform;
-            tr.position = position;
-            tr.rotation = rotation;
-            return clone;
-        }
-
         public static void Destroy(Object obj) => Lifecycle.Destroy(obj);
-
-        public static void DestroyImmediate(Object obj) => Lifecycle.Destroy(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -107,9 +94,6 @@ namespace UnityEngine
         [NonSerialized] private Transform _transform;
 
         public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -175,33 +159,31 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
-        /// <summary>Depth-first over this object and its children, active ones only unless asked.</summary>
-        public T GetComponentInChildren<T>(bool includeInactive)
+        /// <summary>Depth-first over this object and its children, active ones only.</summary>
+        public T GetComponentInChildren<T>()
         {
-            if (!includeInactive && !activeInHierarchy)
+            if (!activeInHierarchy)
                 return default;
             var own = GetComponent<T>();
             if (own != null)
                 return own;
             foreach (var child in _transform._children)
             {
-                var found = child.gameObject.GetComponentInChildren<T>(includeInactive);
+                var found = child.gameObject.GetComponentInChildren<T>();
                 if (found != null)
                     return found;
             }
             return default;
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             var result = new List<T>();
-            if (!includeInactive && !activeInHierarchy)
+            if (!activeInHierarchy)
                 return result.ToArray();
             result.AddRange(GetComponents<T>());
             foreach (var child in _transform._children)
-                result.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
+                result.AddRange(child.gameObject.GetComponentsInChildren<T>());
             return result.ToArray();
         }
 
@@ -215,17 +197,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        /// <summary>Finds an active object by name, or by a path of names separated by '/'.</summary>
-        public static GameObject Find(string name)
-        {
-            foreach (var o in Lifecycle.AllObjects())
-            {
-                if (o is GameObject g && g.activeInHierarchy && (g.name == name || g.transform.GetPath().EndsWith("/" + name)))
-                    return g;
-            }
-            return null;
-        }
     }
 
     public class Component : Object
@@ -234,16 +205,12 @@ namespace UnityEngine
 
         public GameObject gameObject => _gameObject;
         public Transform transform => _gameObject.transform;
-        public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
         public override string name { get => _gameObject.name; set => _gameObject.name = value; }
 
         public bool CompareTag(string value) => _gameObject.tag == value;
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
         public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
     }
 
@@ -275,8 +242,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
 
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(routine);
-
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
     }
 
     [AttributeUsage(AttributeTargets.Field)]

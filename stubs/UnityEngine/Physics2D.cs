@@ -16,16 +16,14 @@ namespace UnityEngine
         [NonSerialized] internal Vector2 _force;
 
         public float gravityScale = 1f;
-        public float mass = 1f;
-        public bool isKinematic;
 
         public Vector2 velocity { get => _velocity; set => _velocity = value; }
-        public Vector2 position => transform.position;
 
+        /// <summary>A body of unit mass: an impulse changes the velocity at once, a force over the next step.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             if (mode == ForceMode2D.Impulse)
-                _velocity += force / mass;
+                _velocity += force;
             else
                 _force += force;
         }
@@ -57,7 +55,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
 
         internal override Vector2 LocalSize => size;
         internal override Vector2 LocalCenter => offset;
@@ -89,17 +87,13 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider.transform;
     }
 
     public static class Physics2D
@@ -108,7 +102,7 @@ namespace UnityEngine
         private const float ContactGap = 0.01f;
         private const float MaxStep = 0.02f;
 
-        public static Vector2 gravity = new Vector2(0, -9.81f);
+        private static readonly Vector2 Gravity = new Vector2(0, -9.81f);
 
         private static HashSet<(Collider2D, Collider2D)> _triggers = new HashSet<(Collider2D, Collider2D)>();
         private static HashSet<(Collider2D, Collider2D)> _contacts = new HashSet<(Collider2D, Collider2D)>();
@@ -125,7 +119,7 @@ namespace UnityEngine
                 {
                     float enter = Math.Max(Math.Max(inX, inY), 0), exit = Math.Min(outX, outY);
                     if (enter <= exit && enter <= distance)
-                        hits.Add(new RaycastHit2D { collider = c, distance = enter, point = origin + dir * enter });
+                        hits.Add(new RaycastHit2D { collider = c, distance = enter });
                 }
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
@@ -171,12 +165,12 @@ namespace UnityEngine
             var bodies = new List<Rigidbody2D>();
             foreach (var o in Lifecycle.AllObjects())
             {
-                if (o is Rigidbody2D rb && !rb.isKinematic && rb.gameObject.activeInHierarchy)
+                if (o is Rigidbody2D rb && rb.gameObject.activeInHierarchy)
                     bodies.Add(rb);
             }
             foreach (var body in bodies)
             {
-                body.velocity += (gravity * body.gravityScale + body._force / body.mass) * dt;
+                body.velocity += (Gravity * body.gravityScale + body._force) * dt;
                 body._force = Vector2.zero;
                 var own = colliders.FindAll(c => !c.isTrigger && ReferenceEquals(c.attachedRigidbody, body));
                 var solids = colliders.FindAll(c => !c.isTrigger && !ReferenceEquals(c.attachedRigidbody, body));
@@ -261,8 +255,8 @@ namespace UnityEngine
                 if (!a.Active || !b.Active)
                     continue;
                 string message = oldContacts.Contains((a, b)) ? "OnCollisionStay2D" : "OnCollisionEnter2D";
-                Lifecycle.SendToObject(a.gameObject, message, new Collision2D { collider = b, otherCollider = a });
-                Lifecycle.SendToObject(b.gameObject, message, new Collision2D { collider = a, otherCollider = b });
+                Lifecycle.SendToObject(a.gameObject, message, new Collision2D { collider = b });
+                Lifecycle.SendToObject(b.gameObject, message, new Collision2D { collider = a });
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Transform and RectTransform (UnityEngine): hierarchy, sibling order and positions through the parent chain (rotation does not move children).
+// Stand-in for the Unity engine's Transform and RectTransform (UnityEngine): hierarchy in child order and positions through the parent chain (rotation does not move children).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,28 +14,11 @@ namespace UnityEngine
         internal Vector3 _localScale = Vector3.one;
         internal Quaternion _localRotation = Quaternion.identity;
 
-        public Transform parent
-        {
-            get => _parent;
-            set => SetParent(value, true);
-        }
+        public Transform parent => _parent;
 
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null)
-                return;
-            _parent._children.Remove(this);
-            _parent._children.Insert(Math.Min(index, _parent._children.Count), this);
-        }
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void SetParent(Transform newParent) => SetParent(newParent, true);
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
@@ -83,8 +66,6 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) => position += translation;
 
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-
         public Transform Find(string childName)
         {
             foreach (var child in _children)
@@ -94,8 +75,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        internal string GetPath() => _parent == null ? "/" + name : _parent.GetPath() + "/" + name;
 
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
     }

@@ -18,7 +18,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => _listeners.Add(call);
         public void RemoveListener(UnityAction call) => _listeners.Remove(call);
-        public void RemoveAllListeners() => _listeners.Clear();
 
         /// <summary>A listener that throws is logged and the others still run, as in the engine.</summary>
         public void Invoke()
@@ -57,20 +56,15 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public class BaseEventData { }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         /// <summary>The objects under the pointer.</summary>
         public List<GameObject> hovered = new List<GameObject>();
-        public Vector2 position;
     }
 
     public abstract class UIBehaviour : MonoBehaviour
@@ -110,8 +104,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-
-        public bool IsInteractable() => interactable;
     }
 
     /// <summary>A click (OnPointerClick) invokes onClick when the button is active and interactable.</summary>
@@ -123,7 +115,7 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable())
+            if (IsActive() && interactable)
                 onClick.Invoke();
         }
     }
@@ -151,7 +143,7 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable())
+            if (IsActive() && interactable)
                 isOn = !isOn;
         }
     }
@@ -160,16 +152,12 @@ namespace UnityEngine.UI
     {
         private float _value;
 
-        public float minValue;
         public float maxValue = 1f;
 
-        public virtual float value { get => _value; set => _value = Mathf.Clamp(value, minValue, maxValue); }
+        public virtual float value { get => _value; set => _value = Mathf.Clamp(value, 0, maxValue); }
     }
 
-    public class ScrollRect : UIBehaviour
-    {
-        public RectTransform content;
-    }
+    public class ScrollRect : UIBehaviour { }
 
     public class CanvasScaler : UIBehaviour { }
 }
