@@ -124,9 +124,9 @@ public class UIRateUsPopup : SlideFromDownPopup
         }
         
         SelectRate(4);
-        // The half-second delay lets the filled stars show before the store opens. The false
-        // argument is passed on to WaitForSeconds as given.
-        Singleton<OtherUtils>.Instance.WaitForSeconds(0.5f, ()=> { Singleton<SocialManager>.Instance.OpenReview();}, false);
+        // The half-second delay lets the filled stars show before the store opens. It runs in
+        // real time, since the dead screen that opens this popup can be paused.
+        Singleton<OtherUtils>.Instance.WaitForSeconds(0.5f, ()=> { Singleton<SocialManager>.Instance.OpenReview();}, true);
     }
 
     /// <summary>

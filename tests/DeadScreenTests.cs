@@ -145,6 +145,25 @@ public class DeadScreenTests : DyingTest
         Assert.True(Main.IsOpened(UIMain.Popup.RateUs));
     }
 
+    [Theory]
+    [InlineData("Star3", "mailto:" + Config.SupportEmail)]
+    [InlineData("Star5", Config.StoreReviewUrl)]
+    public void RateUs_AfterSaveMe_StarsOpenMailOrStoreReviewAndAreNotAskedAgain(string star, string url)
+    {
+        for (int i = 1; i < Config.ShowRateUsPopup[0]; i++)
+            Save.SaveEndGame();
+        StartRun();
+        DieToDeadScreen();
+        Assert.True(Main.IsOpened(UIMain.Popup.RateUs));
+        GameHost.Wait(1);
+        Click(star);
+        GameHost.Wait(1);
+
+        Assert.StartsWith(url, Assert.Single(Application.OpenedUrls));
+        GameHost.Start();
+        Assert.True(Save.LoadDontShowRateUs());
+    }
+
     [Fact]
     public void DeadScreen_OpensCompletedAchievements_BeforeRateUs()
     {

@@ -144,22 +144,6 @@ public class MenuTests : GameTest
         Assert.True(Player.transform.position.x > x);
     }
 
-    [Theory]
-    [InlineData("Star3", "mailto:" + Config.SupportEmail)]
-    [InlineData("Star5", Config.StoreReviewUrl)]
-    public void RateUs_StarsOpenMailOrStoreReviewAndAreNotAskedAgain(string star, string url)
-    {
-        GameHost.Wait(2);
-        Main.OpenPopup(UIMain.Popup.RateUs);
-        GameHost.Wait(1);
-        Click(star);
-        GameHost.Wait(1);
-
-        Assert.StartsWith(url, Assert.Single(Application.OpenedUrls));
-        FreshStart();
-        Assert.True(Save.LoadDontShowRateUs());
-    }
-
     [Fact]
     public void Texts_ComeFromTheLanguageFile()
     {
