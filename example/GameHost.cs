@@ -20,7 +20,7 @@ public static class GameHost
     public static void Start()
     {
         EngineHost.Reset();
-        _shownUrls = _shownShares = _shownAds = 0;
+        _shownUrls = _shownShares = _shownAds = _shownEffects = 0;
         EngineHost.RegisterScene("Menu", MenuScene.Create);
         EngineHost.RegisterScene("Volume1", () => LevelScene.Create(GameStylesPack.GameStylePack.GameStylesPack1));
         EngineHost.RegisterScene("Volume2", () => LevelScene.Create(GameStylesPack.GameStylePack.GameStylesPack2));
@@ -105,6 +105,7 @@ public static class GameHost
     private static int _shownUrls;
     private static int _shownShares;
     private static int _shownAds;
+    private static int _shownEffects;
 
     /// <summary>
     /// What a player would see: the screen, open popups and their texts, balances, what opened outside
@@ -121,6 +122,13 @@ public static class GameHost
             Describe(sb, "Popup " + popup, Find(popup + "Popup"));
         if (main.CurrentScreen != null)
             Describe(sb, "On screen", Find(main.CurrentScreen + "Screen"));
+        var tiles = UnityEngine.Object.FindObjectsOfType<UIGameStyle>().OrderBy(t => t.transform.position.x).ToList();
+        if (tiles.Count > 0)
+        {
+            var frame = SingletonNotPersistent<UISelectPackScreen>.Instance.SelectingFrameImage.position;
+            sb.AppendLine("Styles: " + string.Join(", ", tiles.Select(t => t.Style + " (" + (t.OpenStyleLockAnimGo.activeInHierarchy ? "to open"
+                : t.transform.Find("Locked").gameObject.activeSelf ? "locked" : "open") + (Vector3.Distance(t.transform.position, frame) < 0.5f ? ", selected)" : ")"))));
+        }
 
         var outside = Application.OpenedUrls.Skip(_shownUrls).Select(url => "opened " + url)
             .Concat(Facebook.Unity.FB.SharedLinks.Skip(_shownShares).Select(link => "shared " + link))
@@ -130,6 +138,13 @@ public static class GameHost
         _shownAds = UnityEngine.Advertisements.Advertisement.Shown.Count;
         if (outside.Count > 0)
             sb.AppendLine("Outside the game: " + string.Join("; ", outside));
+
+        var sounds = Singleton<SoundManagerController>.Instance;
+        var music = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.loop && a.clip != null).OrderBy(a => !a.isPlaying).FirstOrDefault();
+        var effects = AudioSource.PlayedEffects.Skip(_shownEffects).ToList();
+        _shownEffects = AudioSource.PlayedEffects.Count;
+        sb.AppendLine("Sound: music " + (!sounds.MusicEnabled ? "off" : music == null ? "none" : music.clip.name + (music.isPlaying ? "" : " (paused)"))
+            + "; effects " + (effects.Count > 0 ? string.Join(", ", effects) : sounds.SoundsEnabled ? "none" : "off"));
 
         var player = UnityEngine.Object.FindObjectOfType<PlayerMovement>();
         if (player != null)
@@ -142,12 +157,51 @@ public static class GameHost
                 + $"lives {Singleton<BoosterManager>.Instance.GetBooster(BoosterType.Life).CurrentAmount}, boosters [{string.Join(", ", boosters)}]");
             sb.AppendLine($"Player: x {p.x:0.0} y {p.y:0.0}, speed {player.Rigidbody2D.velocity.x:0.0}, {animator.CurrentSkeletonAnimationState}"
                 + (player.Sliding ? ", sliding" : "") + (status.IsDead ? ", dead" : "") + (status.IsImmortal ? ", shield" : "")
-                + (status.IsGodMode ? ", god mode" : "") + (Singleton<PauseGameManager>.Instance.Paused ? ", paused" : ""));
+                + (status.IsGodMode ? ", god mode" : "") + (Find("TransformationAnimation") != null ? ", transforming" : "")
+                + (Singleton<PauseGameManager>.Instance.Paused ? ", paused" : ""));
+            sb.AppendLine("Ahead: " + Ahead(p.x));
             var hint = SingletonNotPersistent<UITutorialBehaviour>.Instance.Hints.FirstOrDefault(h => h.activeSelf);
             if (hint != null)
                 sb.AppendLine("Tutorial: " + hint.GetComponent<Text>().text);
         }
         return sb.ToString();
+    }
+
+    /// <summary>
+    /// What the camera shows ahead of the player, nearest first: each thing with its distance in x (a
+    /// range for platforms and gaps in the ground) and its height where it is off the ground.
+    /// </summary>
+    private static string Ahead(float playerX)
+    {
+        float right = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x;
+        var seen = new List<(float Distance, string Text)>();
+        var ground = new List<Bounds>();
+        foreach (var collider in UnityEngine.Object.FindObjectsOfType<Collider2D>())
+        {
+            var b = collider.bounds;
+            var item = collider.GetComponent<CollectableBehaviour>();
+            string kind = item != null ? (item.Type == CollectableBehaviour.ItemType.Booster ? item.BoosterType + " booster" : item.Type.ToString().ToLower())
+                : !collider.CompareTag("Obstacle") ? null
+                : collider.GetComponent<ObstacleFightBehaviour>() != null ? (collider.GetComponent<EnemyFireBehaviour>() != null ? "fire enemy" : "enemy")
+                : collider.name.Contains("SlidingTrap") ? "sliding trap" : collider.name.StartsWith("Hang") ? "hanging obstacle" : "block";
+            if (collider.CompareTag("Ground") && collider.enabled)
+                ground.Add(b);
+            else if (collider.CompareTag("Platform") && b.max.x > playerX && b.min.x < right)
+                seen.Add((b.min.x - playerX, $"platform {b.min.x - playerX:+0.0;-0.0}..{b.max.x - playerX:0.0} y {b.max.y:0.#}"));
+            else if (kind != null && collider.transform.position.x > playerX && collider.transform.position.x < right)
+            {
+                var at = collider.transform.position;
+                seen.Add((at.x - playerX, $"{kind} {at.x - playerX:+0.0}" + (Math.Abs(at.y) > 0.1f ? $" y {at.y:0.#}" : "")));
+            }
+        }
+        float from = playerX;
+        foreach (var b in ground.OrderBy(b => b.min.x).Append(new Bounds(new Vector3(right, 0, 0), Vector3.zero)))
+        {
+            if (b.min.x > from + 0.05f && from < right)
+                seen.Add((from - playerX, $"gap {from - playerX:+0.0}..{Math.Min(b.min.x, right) - playerX:0.0}"));
+            from = Math.Max(from, b.max.x);
+        }
+        return seen.Count > 0 ? string.Join(", ", seen.OrderBy(s => s.Distance).Select(s => s.Text)) : "nothing";
     }
 
     private static void Describe(StringBuilder sb, string title, GameObject root)
@@ -163,6 +217,8 @@ public static class GameHost
                 items.Add("[" + button.name + (button.interactable ? "" : " off") + "]");
             else if (component is Toggle toggle)
                 items.Add("(" + toggle.name + (toggle.isOn ? " on" : " off") + ")");
+            else if (component is Transform mark && mark.name == "RewardGot")
+                items.Add("(RewardGot)");
         }
         sb.AppendLine(title + ": " + string.Join(" ", items));
     }

@@ -143,7 +143,7 @@ public static class MenuScene
         row.TitleText = Text("Title", t);
         row.DescText = Text("Description", t);
         row.ProgressSlider = UiNode("Progress", t).Add<Slider>();
-        row.ProgressText = Text("ProgressText", t);
+        row.ProgressText = Text("ProgressText", row.ProgressSlider.transform);
         row.RewardGo = UiNode("Reward", t);
         row.RewardAmountText = Text("RewardAmount", row.RewardGo.transform);
         row.RewardTypeImage = Image("RewardType", row.RewardGo.transform);

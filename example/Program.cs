@@ -9,7 +9,7 @@ using UnityEngine;
 public static class Program
 {
     private const string Help = "Commands: wait <seconds> | click <name> | toggle <name> on|off | tap <style> | up | down | release"
-        + " | attack | background | foreground | show | help | quit";
+        + " | attack | background | foreground | show | log | help | quit";
 
     private static readonly string[] Script =
     {

@@ -233,10 +233,15 @@ namespace UnityEngine
         [NonSerialized] private bool _paused;
         [NonSerialized] private float _time;
 
+        /// <summary>The clip of every non-looping play (the sound effects), newest last.</summary>
+        public static readonly List<string> PlayedEffects = new List<string>();
+
         public bool isPlaying => _playing && !_paused;
 
         public void Play()
         {
+            if (!loop)
+                PlayedEffects.Add(clip?.name);
             _time = 0;
             _playing = true;
             _paused = false;

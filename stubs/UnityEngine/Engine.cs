@@ -70,6 +70,7 @@ namespace UnityEngine
             Time.Reset();
             PlayerPrefs.Reload();
             Application.OpenedUrls.Clear();
+            AudioSource.PlayedEffects.Clear();
             ActiveScene = null;
             Resetting?.Invoke();
         }
