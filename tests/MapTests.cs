@@ -165,6 +165,9 @@ public class MapTests : GameTest
         var map = RunTests.Map;
         var first = map.MapObjects[0];
         var platforms = map.MapObjects[1].GetComponentsInChildren<PlatformBehaviour>();
+        var held = platforms.SelectMany(p => p.ObstaclesParent.Cast<Transform>().Concat(p.CoinsParent.Cast<Transform>()))
+            .Where(t => t.gameObject.activeSelf).Select(t => t.gameObject).ToArray();
+        Assert.NotEmpty(held);
         RunTests.Boosters.ActivateBooster(BoosterType.GodMode);
         RunTests.Place(4);
         GameHost.Wait(0.1f);
@@ -184,6 +187,7 @@ public class MapTests : GameTest
         RunTests.Place(map.MapObjects[4].RightMapSpawnerTrigger.transform.position.x);
         GameHost.Wait(0.1f);
         Assert.All(platforms, p => Assert.False(p.gameObject.activeSelf));
+        Assert.All(held, h => Assert.False(h.activeSelf));
         RunTests.FinishMap();
 
         Assert.Equal(MapStyle.Naruto, RunTests.Style);

@@ -226,10 +226,7 @@ namespace UnityEngine
                 }
             }
             foreach (var child in go.transform._children.ToArray())
-            {
-                if (child.gameObject._activeSelf)
-                    DeactivateTree(child.gameObject);
-            }
+                DeactivateTree(child.gameObject);
         }
 
         private static void Wake(MonoBehaviour mb)
