@@ -7,21 +7,8 @@ namespace IxveliaGameCore.Scripts
     /// Persistent singleton: the first instance keeps itself across scene loads; a later duplicate destroys
     /// itself and its Awake returns false.
     /// </summary>
-    public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+    public class Singleton<T> : SingletonNotPersistent<T> where T : MonoBehaviour
     {
-        private static T _instance;
-
-        /// <summary>The live instance, found even before its Awake ran.</summary>
-        public static T Instance
-        {
-            get
-            {
-                if (_instance == null)
-                    _instance = FindObjectOfType<T>(true);
-                return _instance;
-            }
-        }
-
         protected virtual bool Awake()
         {
             if (Instance != (Object)this)
@@ -39,6 +26,7 @@ namespace IxveliaGameCore.Scripts
     {
         private static T _instance;
 
+        /// <summary>The live instance, found even before its Awake ran.</summary>
         public static T Instance
         {
             get
