@@ -165,9 +165,12 @@ public class MapTests : GameTest
         var map = RunTests.Map;
         var first = map.MapObjects[0];
         var platforms = map.MapObjects[1].GetComponentsInChildren<PlatformBehaviour>();
-        var held = platforms.SelectMany(p => p.ObstaclesParent.Cast<Transform>().Concat(p.CoinsParent.Cast<Transform>()))
+        GameObject[] Held(Func<PlatformBehaviour, Transform> parent) => platforms.SelectMany(p => parent(p).Cast<Transform>())
             .Where(t => t.gameObject.activeSelf).Select(t => t.gameObject).ToArray();
-        Assert.NotEmpty(held);
+        var obstacles = Held(p => p.ObstaclesParent);
+        var coins = Held(p => p.CoinsParent);
+        Assert.NotEmpty(obstacles);
+        Assert.NotEmpty(coins);
         RunTests.Boosters.ActivateBooster(BoosterType.GodMode);
         RunTests.Place(4);
         GameHost.Wait(0.1f);
@@ -187,7 +190,7 @@ public class MapTests : GameTest
         RunTests.Place(map.MapObjects[4].RightMapSpawnerTrigger.transform.position.x);
         GameHost.Wait(0.1f);
         Assert.All(platforms, p => Assert.False(p.gameObject.activeSelf));
-        Assert.All(held, h => Assert.False(h.activeSelf));
+        Assert.All(obstacles.Concat(coins), h => Assert.False(h.activeSelf));
         RunTests.FinishMap();
 
         Assert.Equal(MapStyle.Naruto, RunTests.Style);
