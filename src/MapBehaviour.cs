@@ -88,11 +88,12 @@ public class MapBehaviour : MonoBehaviour
 
     /// <summary>
     /// Returns the right-most respawn point left of the player, skipping recycled slots.
-    /// Vector3.zero means none was found, and then the tutorial point is used if it exists.
+    /// When none is found, the tutorial point is used if it exists, else Vector3.zero.
     /// </summary>
     public Vector3 GetNearestResPos(float playerXPos)
     {
         Vector3 nearestResPos = Vector3.zero;
+        bool found = false;
         for (int i = 0; i < MapObjects.Count; i++)
         {
             if (MapObjects[i] == null)
@@ -101,14 +102,15 @@ public class MapBehaviour : MonoBehaviour
             Transform resPos = MapObjects[i].RessurationPoint;
             if (playerXPos > resPos.position.x)
             {
-                if (nearestResPos.x < resPos.position.x)
+                if (!found || nearestResPos.x < resPos.position.x)
                 {
                     nearestResPos = resPos.position;
+                    found = true;
                 }
             }
         }
 
-        if (nearestResPos == Vector3.zero && _hasTutorialObject)
+        if (!found && _hasTutorialObject)
         {
             nearestResPos = _tutorialObjectBehaviour.RessurationPoint.position;
         }
@@ -179,6 +181,7 @@ public class MapBehaviour : MonoBehaviour
 
             MapObjects.Add(mpTutorialObjBehaviour);
             _tutorialObjectBehaviour = mpTutorialObjBehaviour;
+            _hasTutorialObject = true;
             _rightLastMapObjCornerRight = new Vector2(mpTutorialObjBehaviour.Corners[1].position.x, _mapPos.y);
             _currentMapObjectIndex++;
         }

@@ -185,17 +185,19 @@ public class PlatformBehaviour : MonoBehaviour
             enemyIndex = Random.Range(0, _mapBehaviour.ObstaclePrefabs.Length);
         }
 
-        // Fire enemies are never placed here: another prefab is chosen and the method recurses.
-        // The position stays marked used either way. With only one prefab the list is empty after
-        // removal.
+        // Fire enemies are never placed here: another prefab that is not one is chosen and the
+        // method recurses; with none, nothing is placed. The position stays marked used either way.
         if (_mapBehaviour.ObstaclePrefabs[enemyIndex].GetComponent<EnemyFireBehaviour>() != null)
         {
             var allIndexes = new List<int>();
             for (int i = 0; i < _mapBehaviour.ObstaclePrefabs.Length; i++)
             {
-                allIndexes.Add(i);
+                if (_mapBehaviour.ObstaclePrefabs[i].GetComponent<EnemyFireBehaviour>() == null)
+                    allIndexes.Add(i);
             }
             allIndexes.Remove(enemyIndex);
+            if (allIndexes.Count == 0)
+                return;
 
             allIndexes.Shuffle();
 

@@ -71,6 +71,8 @@ public class PlayerAnimatorController : SingletonNotPersistent<PlayerAnimatorCon
 
     public void SetCurrentSkeletonAnimation()
     {
+        UnsubscribeFromAnimEvents();
+
         // If several children are active with a SkeletonAnimation, the last one in child order
         // wins.
         for (int i = 0; i < StylesContainerTr.childCount; i++)
@@ -81,10 +83,10 @@ public class PlayerAnimatorController : SingletonNotPersistent<PlayerAnimatorCon
             }
         }
 
-        // Must run before subscribing: ChangeState unsubscribes and resubscribes, and the extra
-        // subscribe below can leave OnEvent attached twice.
-        ChangeState(AnimationState.Fall);
+        // Subscribes first: ChangeState unsubscribes and resubscribes, so OnEvent stays attached
+        // once whether or not the state changes.
         SubsribeOnAnimEvents();
+        ChangeState(AnimationState.Fall);
     }
 
     public void StopAnimation ()

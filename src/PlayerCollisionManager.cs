@@ -90,8 +90,8 @@ public class PlayerCollisionManager : SingletonNotPersistent<PlayerCollisionMana
         RaycastHit2D[] bottomLeftPointHits = GetBottomPointRays()[0];
         RaycastHit2D[] bottomRightPointHits = GetBottomPointRays()[1];
 
-        // Both calls share one result, so key 0 ends up holding only the right ray's flag, while
-        // the platform list collects hits from both rays.
+        // Both calls share one result: key 0 is true when either ray hits a platform, and the
+        // platform list collects hits from both rays.
         HandleBottomPointsHits(ref bottomLeftPointHits, ref result, ref platforms);
 
         HandleBottomPointsHits(ref bottomRightPointHits, ref result, ref platforms);
@@ -100,8 +100,7 @@ public class PlayerCollisionManager : SingletonNotPersistent<PlayerCollisionMana
     }
 
     /// <summary>
-    /// Overwrites result[0] on each call rather than OR-ing it, so the last ray handled decides the
-    /// flag.
+    /// ORs this ray's platform flag into result[0].
     /// </summary>
     private void HandleBottomPointsHits(ref RaycastHit2D[] bottomPointHits, ref Dictionary<int, object> result, ref List<GameObject> platforms)
     {
@@ -119,7 +118,7 @@ public class PlayerCollisionManager : SingletonNotPersistent<PlayerCollisionMana
 
         if (result.ContainsKey(0))
         {
-            result[0] = isPlatform;
+            result[0] = (bool)result[0] || isPlatform;
         }
         else
         {

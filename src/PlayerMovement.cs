@@ -18,7 +18,7 @@ public class PlayerMovement : SingletonNotPersistent<PlayerMovement>
     private bool _moving = true;
     /// <summary>
     /// Limits the downward fast-fall impulse to once per airborne period; it is reset when a slide
-    /// starts, on enable and on death.
+    /// starts, when a pending slide is released, on enable and on death.
     /// </summary>
     private bool _applyForceToDownOnce = true;
 
@@ -41,6 +41,7 @@ public class PlayerMovement : SingletonNotPersistent<PlayerMovement>
     private bool _dontIncrease;
 
     private bool _speedIncreasedForSlide;
+    private Tween _speedTween;
 
     private void Awake()
     {
@@ -65,10 +66,11 @@ public class PlayerMovement : SingletonNotPersistent<PlayerMovement>
             SingletonNotPersistent<InputController>.Instance.OnLeftControlChanged -= OnLeftControlChanged;
             SingletonNotPersistent<InputController>.Instance.OnControlRelease -= OnControlRelease;
         }
-        // Unsubscribes from PlayerStatusBehaviour without a null check, unlike the InputController
-        // case above.
-        SingletonNotPersistent<PlayerStatusBehaviour>.Instance.OnPlayerBackToLife -= OnPlayerBackToLife;
-        SingletonNotPersistent<PlayerStatusBehaviour>.Instance.OnPlayerDead -= OnPlayerDead;
+        if (SingletonNotPersistent<PlayerStatusBehaviour>.Instance != null)
+        {
+            SingletonNotPersistent<PlayerStatusBehaviour>.Instance.OnPlayerBackToLife -= OnPlayerBackToLife;
+            SingletonNotPersistent<PlayerStatusBehaviour>.Instance.OnPlayerDead -= OnPlayerDead;
+        }
     }
 
     private void Update()
@@ -223,6 +225,7 @@ public class PlayerMovement : SingletonNotPersistent<PlayerMovement>
         SingletonNotPersistent<PlayerAnimatorController>.Instance.ChangeState(PlayerAnimatorController.AnimationState.Run);
 
         _waitForSlide = false;
+        _applyForceToDownOnce = true;
 
         // When cantChangeSpeed is set, the slide ends but the current speed is kept.
         EndSlide(!cantChangeSpeed);
@@ -347,8 +350,7 @@ public class PlayerMovement : SingletonNotPersistent<PlayerMovement>
 
     /// <summary>
     /// With defaultSpeed true, snaps to MinMoovingSpeed and freezes the tween; with false, lets the
-    /// tween raise x toward MaxSpeed. A new tween starts each call, and earlier ones are not
-    /// killed.
+    /// tween raise x toward MaxSpeed. A new tween starts each call, and the earlier one is killed.
     /// </summary>
     private void ChangeSpeed(bool defaultSpeed = true)
     {
@@ -371,7 +373,8 @@ public class PlayerMovement : SingletonNotPersistent<PlayerMovement>
         // allowed, so vertical velocity stays with physics.
         var newX = Rigidbody2D.velocity.x;
 
-        DOTween.To(
+        _speedTween?.Kill();
+        _speedTween = DOTween.To(
                 () => newX,
                 x => newX = x,
                 MaxSpeed,

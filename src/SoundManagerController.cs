@@ -88,8 +88,7 @@ public class SoundManagerController : Singleton<SoundManagerController>
             StopBackgroundMusic();
         }
 
-        // Clearing both keys leaves PlayCurrentBackgroundMusic with no menu value, so re-enabling
-        // music after a win reads Value on a null MenuType.
+        // With both keys cleared, PlayCurrentBackgroundMusic plays the win music again.
         _currentMenuTypeBackgroundMusic = null;
         _currentCharStyleBackgroundMusic = null;
 
@@ -348,9 +347,12 @@ public class SoundManagerController : Singleton<SoundManagerController>
 
     private void PlayCurrentBackgroundMusic()
     {
-        // Relies on one of the two keys being set, which the ChangeCurrentBackgroundMusic pair
-        // keeps true.
-        if (_currentCharStyleBackgroundMusic == null)
+        // Neither key is set only after PlayWinBackgroundMusic.
+        if (_currentCharStyleBackgroundMusic == null && _currentMenuTypeBackgroundMusic == null)
+        {
+            PlayWinBackgroundMusic();
+        }
+        else if (_currentCharStyleBackgroundMusic == null)
         {      
             PlayBackgroundMusic(_currentMenuTypeBackgroundMusic.Value);
         }

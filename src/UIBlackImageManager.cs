@@ -19,8 +19,8 @@ public class UIBlackImageManager : Singleton<UIBlackImageManager>
 
     public void ToBlack(System.Action onComplete)
     {
-        // The fade always starts from full transparency, even if a previous fade was still
-        // running.
+        // The fade always starts from full transparency; a previous fade still running is killed.
+        _canvasGroup.DOKill();
         _canvasGroup.alpha = 0;
         _blackImageGo.SetActive(true);
 

@@ -38,6 +38,7 @@ public class UIBoosterGameScreenBehaviour : MonoBehaviour
         // run.
         transform.DOKill();
         _greyImage.DOKill();
+        _canvasGroup.DOKill();
 
         _greyImage.DOFillAmount(0f, FillBack);
         var timeToFill = time - FadeTime;
@@ -48,6 +49,7 @@ public class UIBoosterGameScreenBehaviour : MonoBehaviour
     {
         _greyImage.DOKill();
         transform.DOKill();
+        _canvasGroup.DOKill();
         FadeIn();
     }
 

@@ -29,6 +29,7 @@ public class UIDeadPanelBehaviour :SingletonNotPersistent<UIDeadPanelBehaviour>
 	public RectTransform ButtonsHolder;
 
     private GameManager _savedRun;
+    private CompositeDisposable _subscriptions = new CompositeDisposable();
 
     private void OnEnable()
     {
@@ -43,8 +44,8 @@ public class UIDeadPanelBehaviour :SingletonNotPersistent<UIDeadPanelBehaviour>
         _savedRun = SingletonNotPersistent<GameManager>.Instance;
         if (newRun) Singleton<SaveManager>.Instance.SaveEndGame();
 
-        MangaAmountText.SubscribeToText(Singleton<MangaItemManager>.Instance.Mangas);
-        CoinsAmountText.SubscribeToText(Singleton<CoinsManager>.Instance.Coins);
+        MangaAmountText.SubscribeToText(Singleton<MangaItemManager>.Instance.Mangas).AddTo(_subscriptions);
+        CoinsAmountText.SubscribeToText(Singleton<CoinsManager>.Instance.Coins).AddTo(_subscriptions);
 
 		RestartButton.onClick.AddListener (RestartButtonClicked);
         ShopButton.onClick.AddListener(ShopButtonClicked);
@@ -78,6 +79,7 @@ public class UIDeadPanelBehaviour :SingletonNotPersistent<UIDeadPanelBehaviour>
 
     private void OnDisable()
     {
+        _subscriptions.Clear();
         RestartButton.onClick.RemoveListener(RestartButtonClicked);
         ShopButton.onClick.RemoveListener(ShopButtonClicked);
         MenuButton.onClick.RemoveListener(MenuButtonClicked);
@@ -100,9 +102,8 @@ public class UIDeadPanelBehaviour :SingletonNotPersistent<UIDeadPanelBehaviour>
     {
         DevToDev.CustomEventParams param = new DevToDev.CustomEventParams();
 
-        // This parameter set is built but the event below is sent by name alone.
         param.AddParam("Screen", "Dead");
-        Singleton<AnalyticsManager>.Instance.CustomEvent("ShopButtonClicked");
+        Singleton<AnalyticsManager>.Instance.CustomEventWithParams("ShopButtonClicked", param);
 
         Singleton<SoundManagerController>.Instance.PlayFx(SoundManagerController.FxType.Click);
 

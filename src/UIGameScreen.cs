@@ -29,6 +29,8 @@ public class UIGameScreen : SingletonNotPersistent<UIGameScreen>
     public Color CongratulationsColor;
     public Transform Transform;
     public float TimeToTickAddScore = 5f;
+
+    private CompositeDisposable _subscriptions = new CompositeDisposable();
     
     private void Awake()
     {
@@ -41,8 +43,8 @@ public class UIGameScreen : SingletonNotPersistent<UIGameScreen>
         Singleton<AnalyticsManager>.Instance.LogScreen("Game");
         PauseButton.onClick.AddListener(PauseButtonClicked);
 
-        MangaAmountText.SubscribeToText(Singleton<MangaItemManager>.Instance.Mangas);
-        CoinAmountText.SubscribeToText(Singleton<CoinsManager>.Instance.Coins);
+        MangaAmountText.SubscribeToText(Singleton<MangaItemManager>.Instance.Mangas).AddTo(_subscriptions);
+        CoinAmountText.SubscribeToText(Singleton<CoinsManager>.Instance.Coins).AddTo(_subscriptions);
 
         Singleton<BoosterManager>.Instance.OnBoosterActivated += OnBoosterActivated;
         Singleton<BoosterManager>.Instance.OnBoosterDeactivated += OnBoosterDeactivated;
@@ -50,6 +52,7 @@ public class UIGameScreen : SingletonNotPersistent<UIGameScreen>
 
     private void OnDisable()
     {
+        _subscriptions.Clear();
         PauseButton.onClick.RemoveListener(PauseButtonClicked);
         Singleton<BoosterManager>.Instance.OnBoosterActivated -= OnBoosterActivated;
         Singleton<BoosterManager>.Instance.OnBoosterDeactivated -= OnBoosterDeactivated;

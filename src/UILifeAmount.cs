@@ -5,6 +5,8 @@ public class UILifeAmount : MonoBehaviour
 {
     public UIHeart[] Hearts;
 
+    private CompositeDisposable _subscriptions = new CompositeDisposable();
+
     private void Awake()
     {
         if (Hearts.Length <= 0) {Debug.LogWarning("Hearts array empty! Please fill an array");}
@@ -18,11 +20,15 @@ public class UILifeAmount : MonoBehaviour
     {
         var lifeBooster = Singleton<BoosterManager>.Instance.GetBooster(BoosterType.Life);
         var amount = lifeBooster.GetAmount();
-        // The subscription is never disposed here, so it stays alive after this object is
-        // destroyed.
-        lifeBooster.CurrentAmount.Subscribe(OnLifeAmountChanged);
+        // The subscription is disposed in OnDestroy, so it ends with this object.
+        lifeBooster.CurrentAmount.Subscribe(OnLifeAmountChanged).AddTo(_subscriptions);
 
         SetUpHeartsOnStart(amount + 1);
+    }
+
+    private void OnDestroy()
+    {
+        _subscriptions.Clear();
     }
 
     private void OnLifeAmountChanged(int amount)

@@ -79,7 +79,7 @@ public class UILoadingBehaviour : Singleton<UILoadingBehaviour>
 
 		while(!ao.isDone)
 		{
-			if(ao.progress == 0.9f)
+			if(ao.progress == 0.9f && !ao.allowSceneActivation)
 			{
 				ao.allowSceneActivation = true;
 				// The fade-out waits a configured delay after activation before revealing the new

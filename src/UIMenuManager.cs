@@ -64,7 +64,7 @@ public class UIMenuManager : MonoBehaviour
         CustomEventParams parameters = new CustomEventParams();
         parameters.AddParam("Screen", "MainMenu"); 
 
-        Singleton<AnalyticsManager>.Instance.CustomEvent("ShopButtonClicked");
+        Singleton<AnalyticsManager>.Instance.CustomEventWithParams("ShopButtonClicked", parameters);
         Singleton<SoundManagerController>.Instance.PlayFx(SoundManagerController.FxType.Click);
         Singleton<UIMain>.Instance.ChangeScreen(UIMain.Screen.Shop);
         

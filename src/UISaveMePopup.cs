@@ -56,10 +56,11 @@ public class UISaveMePopup : SlideFromDownPopup
         }
 
         // The close button appears only after 1.5 seconds, which gives the continue options the
-        // first moment on screen.
+        // first moment on screen, unless the popup has closed by then.
         Singleton<OtherUtils>.Instance.WaitForSeconds(1.5f, () =>
         {
-            EnableCloseButton();
+            if (gameObject.activeInHierarchy)
+                EnableCloseButton();
         }, true);
 
         // The game stays paused until a continue resumes it in HandleContinueGame.

@@ -34,6 +34,8 @@ public class UIShopBehaviour : SingletonNotPersistent<UIShopBehaviour>
 
     public Button CloseButton;
 
+    private CompositeDisposable _subscriptions = new CompositeDisposable();
+
     void OnEnable()
     {
         Singleton<AnalyticsManager>.Instance.LogScreen("Shop");
@@ -47,9 +49,9 @@ public class UIShopBehaviour : SingletonNotPersistent<UIShopBehaviour>
         CoinsToggle.onValueChanged.AddListener(CoinsToggleValueChanged);        
         MangaToggle.onValueChanged.AddListener(MangaToggleValueChanged);
 
-        // These subscriptions are never disposed in OnDisable, so each enable adds another one.
-        Singleton<CoinsManager>.Instance.Coins.SubscribeToText(CoinsInfoText);
-        Singleton<MangaItemManager>.Instance.Mangas.SubscribeToText(MangasInfoText);
+        // These subscriptions are disposed in OnDisable, so each enable adds them once.
+        Singleton<CoinsManager>.Instance.Coins.SubscribeToText(CoinsInfoText).AddTo(_subscriptions);
+        Singleton<MangaItemManager>.Instance.Mangas.SubscribeToText(MangasInfoText).AddTo(_subscriptions);
 
         // The purchase handlers are attached only while the shop is enabled and removed in
         // OnDisable.
@@ -61,6 +63,7 @@ public class UIShopBehaviour : SingletonNotPersistent<UIShopBehaviour>
 
     void OnDisable()
     {
+        _subscriptions.Clear();
         CloseButton.onClick.RemoveListener(CloseButtonClicked);
 
         BoostersToggle.onValueChanged.RemoveListener(BoostersToggleValueChanged);

@@ -20,9 +20,9 @@ public class UISplashScreenManager : MonoBehaviour
 
     private System.Collections.IEnumerator EnableTouchAfterSplash()
     {
-        if (Application.isShowingSplashScreen)
+        while (Application.isShowingSplashScreen)
         {
-            // Waits a single frame when the engine splash is showing.
+            // Waits for as long as the engine splash is showing.
             yield return 0f;
         }
 

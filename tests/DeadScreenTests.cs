@@ -43,8 +43,15 @@ public class DeadScreenTests : DyingTest
         Assert.Equal(1, Singleton<SaveManager>.Instance.LoadGamesPlayedAmount());
         Click("DeadShop");
         Assert.Equal(UIMain.Screen.Shop, Main.CurrentScreen);
+        var shop = SingletonNotPersistent<UIShopBehaviour>.Instance;
+        Singleton<MangaItemManager>.Instance.AddMangas(5);
+        Assert.Equal("5", shop.MangasInfoText.text);
+        Assert.Equal("0", Dead.MangaAmountText.text);
+        Assert.Equal("0", SingletonNotPersistent<UIGameScreen>.Instance.MangaAmountText.text);
         Click("ShopClose");
         Assert.Equal(UIMain.Screen.Menu, Main.CurrentScreen);
+        Singleton<MangaItemManager>.Instance.AddMangas(5);
+        Assert.Equal("5", shop.MangasInfoText.text);
 
         StartRun();
         DieToDeadScreen();

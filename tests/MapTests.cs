@@ -156,6 +156,13 @@ public class MapTests : GameTest
         var coins = LocalX(platform.CoinsParent);
         Assert.InRange(coins.Length, 1, 2);
         Assert.DoesNotContain(3, coins);
+
+        RunTests.Map.ObstaclePrefabs = RunTests.Map.ObstaclePrefabs.Where(p => p.GetComponent<EnemyFireBehaviour>() != null).ToArray();
+        var other = NewSection(1);
+        other.SpawnPlatforms(0.5f);
+        platform = other.GetComponentInChildren<PlatformBehaviour>();
+        platform.SpawnEnemy();
+        Assert.Empty(platform.ObstaclesParent.GetComponentsInChildren<ObstacleFightBehaviour>());
     }
 
     [Fact]

@@ -101,6 +101,23 @@ public class RunTests : GameTest
         Assert.Equal(Anim.Slide, State);
 
         GameHost.Release();
+        GameHost.Wait(0.3f);
+        GameHost.Swipe(true);
+        GameHost.Release();
+        GameHost.Wait(0.2f);
+        GameHost.Swipe(false);
+        GameHost.Release();
+        GameHost.Wait(1);
+        GameHost.Swipe(true);
+        GameHost.Release();
+        GameHost.Wait(0.2f);
+        GameHost.Swipe(false);
+        GameHost.Wait(GameHost.FrameTime);
+        Assert.False(Player.Sliding);
+        GameHost.Wait(0.3f);
+        Assert.True(Player.Sliding);
+
+        GameHost.Release();
         Place(-12);
         Spawn(Map.PlatformPrefab, 11, 3);
         GameHost.Swipe(true);
@@ -111,7 +128,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void Animations_AttackAndSlideHoldOffRunUntilTheirEntryEndsAndSlideRefusesAttack()
+    public void Animations_AttackAndSlideHoldOffRunUntilTheirEntryEndsSlideRefusesAttackAndEachEventFiresOnce()
     {
         StartRun();
         Place(-12);
@@ -136,6 +153,11 @@ public class RunTests : GameTest
         Assert.Equal(Anim.Attack, State);
         GameHost.Wait(0.3f);
         Assert.Equal(Anim.Run, State);
+
+        int steps = 0;
+        Player.GetComponent<PlayerAnimatorController>().OnStepTrigger += () => steps++;
+        RunSafely(3);
+        Assert.InRange(steps, 12, 15);
     }
 
     [Fact]
@@ -249,6 +271,12 @@ public class RunTests : GameTest
         Assert.Equal(1, Alpha("DoubleTimer"));
         RunSafely(3);
         Assert.False(Boosters.IsBoosterActive(BoosterType.Double));
+
+        Boosters.ActivateBooster(BoosterType.Magnet);
+        RunSafely(0.2f);
+        Boosters.ActivateBooster(BoosterType.Magnet);
+        RunSafely(Boosters.GetTime(BoosterType.Magnet) - 0.1f);
+        Assert.Equal(1, Alpha("MagnetTimer"));
     }
 
     [Fact]

@@ -71,6 +71,8 @@ namespace DG.Tweening
 
         internal static void Kill(object target) => _tweens.RemoveAll(t => t.Target == target);
 
+        internal static void Remove(Tween tween) => _tweens.Remove(tween);
+
         private static void Update(float deltaTime, float unscaledDeltaTime)
         {
             foreach (var tween in _tweens.ToArray())
@@ -153,6 +155,12 @@ namespace DG.Tweening
 
         private static Tweener Float(Component target, float start, float end, float duration, Action<float> set) =>
             DOTween.Add(target, duration, Math.Abs(end - start), p => set(Mathf.LerpUnclamped(start, end, p)));
+    }
+
+    public static class TweenExtensions
+    {
+        /// <summary>Stops the tween where it is, without its end or callbacks.</summary>
+        public static void Kill(this Tween t) => DOTween.Remove(t);
     }
 
     public static class TweenSettingsExtensions

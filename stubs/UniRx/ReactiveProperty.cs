@@ -42,6 +42,31 @@ namespace UniRx
         }
     }
 
+    /// <summary>Subscriptions kept together so that they can be disposed at once.</summary>
+    public class CompositeDisposable
+    {
+        private readonly List<IDisposable> _disposables = new List<IDisposable>();
+
+        public void Add(IDisposable disposable) => _disposables.Add(disposable);
+
+        /// <summary>Disposes every subscription held; the set can take new ones afterwards.</summary>
+        public void Clear()
+        {
+            foreach (var disposable in _disposables)
+                disposable.Dispose();
+            _disposables.Clear();
+        }
+    }
+
+    public static class DisposableExtensions
+    {
+        public static T AddTo<T>(this T disposable, CompositeDisposable container) where T : IDisposable
+        {
+            container.Add(disposable);
+            return disposable;
+        }
+    }
+
     public static class ObservableExtensions
     {
         private sealed class ActionObserver<T> : IObserver<T>
