@@ -125,8 +125,8 @@ public class MapObjectBehaviour : MonoBehaviour
             if (!CanPlacePlatform(randomIndex, _usedPlatformPositions))
                 continue;
 
-            GameObject gameObject = MapBehaviour.PlatformPrefab.Spawn(PlatformsParent, PlatformPositions[randomIndex].localPosition);
-            var platformBehaviour = gameObject.GetComponent<PlatformBehaviour>();
+            GameObject platformGo = MapBehaviour.PlatformPrefab.Spawn(PlatformsParent, PlatformPositions[randomIndex].localPosition);
+            var platformBehaviour = platformGo.GetComponent<PlatformBehaviour>();
 
             _usedPlatformPositions[randomIndex].SetSpawned(platformBehaviour);
             platformBehaviour.SetUp(MapBehaviour, this, randomIndex);

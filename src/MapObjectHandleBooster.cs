@@ -108,18 +108,17 @@ public class MapObjectHandleBooster : MonoBehaviour
 
         // Scale is the ratio to the width measured in Awake, e.g. a 100-unit box over a 5-unit
         // sprite gives an x scale of 20.
-        GodModeLineSr.transform.localScale = new Vector2(_groundBoxCollider2d.size.x / _defaultGodModeSpriteBoundsX, GodModeLineSr.transform.localScale.y); ;
+        GodModeLineSr.transform.localScale = new Vector2(_groundBoxCollider2d.size.x / _defaultGodModeSpriteBoundsX, GodModeLineSr.transform.localScale.y);
     }
 
     private void PlaceGodModeSprite()
     {        
         var backgroundCollPos = _groundBoxCollider2d.transform.position;
 
-        // Despite the name this is the box's left edge; the sprite is placed so its left edge
-        // lines up with it.
-        var lastPointOfEdgeCollider = backgroundCollPos.x - _groundBoxCollider2d.bounds.extents.x;
+        // The sprite is placed so its left edge lines up with the box's left edge.
+        var leftPointOfBoxCollider = backgroundCollPos.x - _groundBoxCollider2d.bounds.extents.x;
 
-        var pos = new Vector3(lastPointOfEdgeCollider + GodModeLineSr.bounds.extents.x, _groundBoxCollider2d.transform.transform.position.y, _groundBoxCollider2d.transform.transform.position.z);
+        var pos = new Vector3(leftPointOfBoxCollider + GodModeLineSr.bounds.extents.x, _groundBoxCollider2d.transform.position.y, _groundBoxCollider2d.transform.position.z);
 
         GodModeLineSr.transform.position = pos;
     }

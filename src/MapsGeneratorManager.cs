@@ -10,7 +10,7 @@ public class MapsGeneratorManager : SingletonNotPersistent<MapsGeneratorManager>
     {
         Transform[] pos = new Transform[positionParent.childCount];
 
-        for (int i = 0; i < positionParent.transform.childCount; i++)
+        for (int i = 0; i < positionParent.childCount; i++)
         {
             pos[i] = positionParent.GetChild(i);
         }
@@ -28,14 +28,14 @@ public class MapsGeneratorManager : SingletonNotPersistent<MapsGeneratorManager>
 
         while (maxAmount > 0)
         {
-            int imgIndex = Random.Range(0, positionsLength);
+            int positionIndex = Random.Range(0, positionsLength);
 
-            if (usedPositions.Contains(imgIndex))
+            if (usedPositions.Contains(positionIndex))
                 continue;
 
-            usedPositions.Add(imgIndex);
+            usedPositions.Add(positionIndex);
 
-            onHandleSpawn(imgIndex);
+            onHandleSpawn(positionIndex);
 
             maxAmount--;
         }

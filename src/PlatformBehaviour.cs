@@ -201,8 +201,8 @@ public class PlatformBehaviour : MonoBehaviour
 
             allIndexes.Shuffle();
 
-            var elem = allIndexes.RandomItem();
-            HandleSpawnEnemy(index, elem);
+            var randomEnemyIndex = allIndexes.RandomItem();
+            HandleSpawnEnemy(index, randomEnemyIndex);
 
             return;
         }
@@ -290,13 +290,13 @@ public class PlatformBehaviour : MonoBehaviour
 
         // Keys 1 to 4 map to magnet, double, god mode and life; a weight of zero should keep that
         // type from being chosen. Example: weights 1, 1, 2, 0 give god mode half the picks.
-        WeightedRandomization.WeightedRandomizer<float> boosterComplications = new WeightedRandomization.WeightedRandomizer<float>();
-        boosterComplications.AddOrUpdateWeight(1, Config.MagnetBooster4Weight);
-        boosterComplications.AddOrUpdateWeight(2, Config.DoubleBooster4Weight);
-        boosterComplications.AddOrUpdateWeight(3, Config.GodModeBooster4Weight);
-        boosterComplications.AddOrUpdateWeight(4, Config.LifeBooster4Weight);
+        WeightedRandomization.WeightedRandomizer<float> boosterRandomizer = new WeightedRandomization.WeightedRandomizer<float>();
+        boosterRandomizer.AddOrUpdateWeight(1, Config.MagnetBooster4Weight);
+        boosterRandomizer.AddOrUpdateWeight(2, Config.DoubleBooster4Weight);
+        boosterRandomizer.AddOrUpdateWeight(3, Config.GodModeBooster4Weight);
+        boosterRandomizer.AddOrUpdateWeight(4, Config.LifeBooster4Weight);
 
-        var boosterType = (int)boosterComplications.GetNext();
+        var boosterType = (int)boosterRandomizer.GetNext();
         if (boosterType == 1)
         {
             boosterPrefab = Singleton<ResourceManager>.Instance.MagnetBoosterPrefab;
