@@ -52,8 +52,8 @@ public class PlayerAnimatorController : SingletonNotPersistent<PlayerAnimatorCon
 
     private void Awake()
     {
-        var r = GetComponentInChildren<Renderer>();
-        _defaultSortingLayerName = r.sortingLayerName;
+        var skeletonRenderer = GetComponentInChildren<Renderer>();
+        _defaultSortingLayerName = skeletonRenderer.sortingLayerName;
     }
 
     // Use this for initialization
@@ -221,7 +221,7 @@ public class PlayerAnimatorController : SingletonNotPersistent<PlayerAnimatorCon
 
                 break;
             case AnimationState.Jump:
-                if ((nextAnimState == AnimationState.Jump))
+                if (nextAnimState == AnimationState.Jump)
                     canInterrupt = false;
                 break;
             case AnimationState.Fall:
@@ -256,21 +256,21 @@ public class PlayerAnimatorController : SingletonNotPersistent<PlayerAnimatorCon
     /// </summary>
     public void ChangeSortingLayer(bool isPlayer)
     {
-        var skeletonAn = GetComponentInChildren<Renderer>();
+        var skeletonRenderer = GetComponentInChildren<Renderer>();
         if (isPlayer)
         {
-            skeletonAn.sortingLayerName = _defaultSortingLayerName;
+            skeletonRenderer.sortingLayerName = _defaultSortingLayerName;
         }
         else
         {
-            skeletonAn.sortingLayerName = "FrontPlayer";
+            skeletonRenderer.sortingLayerName = "FrontPlayer";
         }
     }
 
     public void ChangeSortingLayer()
     {
-        var skeletonAn = GetComponentInChildren<Renderer>();
-        skeletonAn.sortingLayerName = _defaultSortingLayerName;
+        var skeletonRenderer = GetComponentInChildren<Renderer>();
+        skeletonRenderer.sortingLayerName = _defaultSortingLayerName;
     }
     #region Events
     private void AnimationStateChanged ()

@@ -6,7 +6,7 @@ using UnityEngine;
 public class PlayerAttackDistanceHandler
 {
     const int ScoreForOne = 100;
-    private static float[][] _storedTiming = new float[][]
+    private static float[][] _wordDistanceRanges = new float[][]
     {
         new float[]{0f, 1.5f},
         new float[]{1.5f, 3f},
@@ -19,8 +19,7 @@ public class PlayerAttackDistanceHandler
     {
         // Score is inversely proportional to distance: 2 gives 50, 0.5 gives 200; a distance of 0
         // makes the float division infinite before the int cast.
-        var score = (int)(ScoreForOne / distance);
-        return score;
+        return (int)(ScoreForOne / distance);
     }
 
     public static void ShowWord (float distance)
@@ -28,11 +27,11 @@ public class PlayerAttackDistanceHandler
         string word = string.Empty;
         int wordInd = -1;
 
-        for (int i = 0; i < _storedTiming.GetLength(0); i++)
+        for (int i = 0; i < _wordDistanceRanges.GetLength(0); i++)
         {
             // Bounds are exclusive, so exact edges such as 1.5 or 3, and anything at or past 5.8,
             // show no word.
-            if (distance > _storedTiming[i][0] && distance < _storedTiming[i][1])
+            if (distance > _wordDistanceRanges[i][0] && distance < _wordDistanceRanges[i][1])
             {
                 wordInd = i;
             }

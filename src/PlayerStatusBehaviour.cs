@@ -34,8 +34,8 @@ public class PlayerStatusBehaviour : SingletonNotPersistent<PlayerStatusBehaviou
     public void Dead()
     {
         IsDead = true;
-        var obj = ObjectPoolExtensions.Spawn(Singleton<ResourceManager>.Instance.DeadCloudPrefab, transform.position);
-        var deadCloudBehaviour = obj.GetComponent<DeadCloudBehaviour>();
+        var deadCloud = ObjectPoolExtensions.Spawn(Singleton<ResourceManager>.Instance.DeadCloudPrefab, transform.position);
+        var deadCloudBehaviour = deadCloud.GetComponent<DeadCloudBehaviour>();
         ObjectPoolExtensions.Spawn(Singleton<ResourceManager>.Instance.DeadEffectPrefab, transform.position);
         // Moves the body 25 units down and freezes it, taking it out of play until BackToLife
         // repositions it.

@@ -341,8 +341,8 @@ public class SoundManagerController : Singleton<SoundManagerController>
     {
         var insGo = Singleton<ResourceManager>.Instance.SoundPrefab.Spawn(transform);
 
-        var comp = insGo.GetComponent<SoundFxBehaviour>();
-            comp.SetUp(clip, volume, pitch);
+        var soundFx = insGo.GetComponent<SoundFxBehaviour>();
+            soundFx.SetUp(clip, volume, pitch);
     }
 
     private void PlayCurrentBackgroundMusic()
