@@ -45,17 +45,17 @@ public class MapObjectHandleBooster : MonoBehaviour
         GodModeLineSr.DOKill();
     }
 
-    private void BoosterActivated(Booster obj)
+    private void BoosterActivated(Booster booster)
     {
-        if (obj.Type == BoosterType.GodMode)
+        if (booster.Type == BoosterType.GodMode)
         {
             ExpandEdgeCollider();
         }
     }
 
-    private void BoosterDeactivated(Booster obj)
+    private void BoosterDeactivated(Booster booster)
     {
-        if (obj.Type == BoosterType.GodMode)
+        if (booster.Type == BoosterType.GodMode)
         {
             DefaultEdgeCollider();
         }

@@ -25,17 +25,17 @@ public class PlayerGodModeBoosterHandler : MonoBehaviour
         }
     }
 
-    private void BoosterActivated(Booster obj)
+    private void BoosterActivated(Booster booster)
     {
-        if (obj.Type == BoosterType.GodMode)
+        if (booster.Type == BoosterType.GodMode)
         {
             ActivateParticleSystems();
         }
     }
 
-    private void BoosterDeactivated(Booster obj)
+    private void BoosterDeactivated(Booster booster)
     {
-        if (obj.Type == BoosterType.GodMode)
+        if (booster.Type == BoosterType.GodMode)
         {
             DeactivateParticleSystems();
         }

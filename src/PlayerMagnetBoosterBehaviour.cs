@@ -23,17 +23,17 @@ public class PlayerMagnetBoosterBehaviour : MonoBehaviour
         }
     }
 
-    private void BoosterActivated(Booster obj)
+    private void BoosterActivated(Booster booster)
     {
-        if (obj.Type == BoosterType.Magnet)
+        if (booster.Type == BoosterType.Magnet)
         {
             MagnetBoosterCollider.SetActive(true);
         }
     }
 
-    private void BoosterDeactivated(Booster obj)
+    private void BoosterDeactivated(Booster booster)
     {
-        if (obj.Type == BoosterType.Magnet)
+        if (booster.Type == BoosterType.Magnet)
         {
             MagnetBoosterCollider.SetActive(false);
         }

@@ -119,17 +119,17 @@ public class PlayerStatusBehaviour : SingletonNotPersistent<PlayerStatusBehaviou
         rigidbody2D.velocity = new Vector2(0,0);
     }
 
-    private void BoosterActivated(Booster obj)
+    private void BoosterActivated(Booster booster)
     {
-        if (obj.Type == BoosterType.GodMode)
+        if (booster.Type == BoosterType.GodMode)
         {
             IsGodMode = true;
         }
     }
 
-    private void BoosterDeactivated(Booster obj)
+    private void BoosterDeactivated(Booster booster)
     {
-        if (obj.Type == BoosterType.GodMode)
+        if (booster.Type == BoosterType.GodMode)
         {
             IsGodMode = false;
     }

@@ -91,17 +91,17 @@ public class UICoinMoveToCoins : MonoBehaviour
         gameObject.Recycle();
     }
 
-    private void BoosterActivated(Booster obj)
+    private void BoosterActivated(Booster booster)
     {
-        if (obj.Type == BoosterType.Double)
+        if (booster.Type == BoosterType.Double)
         {
             _doubleCoins = true;
         }
     }
 
-    private void BoosterDeactivated(Booster obj)
+    private void BoosterDeactivated(Booster booster)
     {
-        if (obj.Type == BoosterType.Double)
+        if (booster.Type == BoosterType.Double)
         {
             _doubleCoins = false;
         }

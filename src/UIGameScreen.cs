@@ -147,14 +147,14 @@ public class UIGameScreen : SingletonNotPersistent<UIGameScreen>
         mapPercentManager.OnUpdatePercent -= OnUpdatePercent;
     }
 
-    private void OnBoosterActivated(Booster obj)
+    private void OnBoosterActivated(Booster booster)
     {
-        ShowBooster(obj.Type);
+        ShowBooster(booster.Type);
     }
 
-    private void OnBoosterDeactivated(Booster obj)
+    private void OnBoosterDeactivated(Booster booster)
     {
-        HideBooster(obj.Type);
+        HideBooster(booster.Type);
     }
 
     private void ShowBooster(BoosterType type)

@@ -35,24 +35,24 @@ public class UISettingsScreenBehaviour : MonoBehaviour
         BackButton.onClick.RemoveListener(BackButtonClicked);
     }
 
-    private void SoundsToggleOnValueChanged(bool arg0)
+    private void SoundsToggleOnValueChanged(bool isOn)
     {
         Singleton<SoundManagerController>.Instance.PlayFx(SoundManagerController.FxType.Click);
-        Singleton<SoundManagerController>.Instance.ToggleSoundsEnabled(!arg0);
+        Singleton<SoundManagerController>.Instance.ToggleSoundsEnabled(!isOn);
     }
 
-    private void MusicToggleOnValueChanged(bool arg0)
+    private void MusicToggleOnValueChanged(bool isOn)
     {
         Singleton<SoundManagerController>.Instance.PlayFx(SoundManagerController.FxType.Click);
-        Singleton<SoundManagerController>.Instance.ToggleMusicEnabled(!arg0);
+        Singleton<SoundManagerController>.Instance.ToggleMusicEnabled(!isOn);
     }
 
-    private void TutorialToggleOnValueChanged(bool arg0)
+    private void TutorialToggleOnValueChanged(bool isOn)
     {
         Singleton<SoundManagerController>.Instance.PlayFx(SoundManagerController.FxType.Click);
         // Turning the toggle on resets the tutorial. Turning it off hides any tutorial currently
         // showing, then marks it completed.
-        if (arg0)
+        if (isOn)
         {
             Singleton<SaveManager>.Instance.ResetTutorialCompleted();
         }

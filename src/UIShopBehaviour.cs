@@ -88,25 +88,25 @@ public class UIShopBehaviour : SingletonNotPersistent<UIShopBehaviour>
         OpenTab(tabType);
     }
 
-    private void CoinsToggleValueChanged(bool arg0)
+    private void CoinsToggleValueChanged(bool isOn)
     {
-        if (arg0)
+        if (isOn)
         {
             OpenTab(TabType.Coins);
         }
     }
 
-    private void BoostersToggleValueChanged(bool arg0)
+    private void BoostersToggleValueChanged(bool isOn)
     {
-        if (arg0)
+        if (isOn)
         {
             OpenTab(TabType.Boosters);
         }
     }
 
-    private void MangaToggleValueChanged(bool arg0)
+    private void MangaToggleValueChanged(bool isOn)
     {
-        if (arg0)
+        if (isOn)
         {
             OpenTab(TabType.Manga);
         }
@@ -188,7 +188,7 @@ public class UIShopBehaviour : SingletonNotPersistent<UIShopBehaviour>
         CoinsInfoText.text = Singleton<CoinsManager>.Instance.Coins.ToString();
     }
 
-    private void AchievementsSuiteManager_OnAchievementCompleted(AchievementsSuite.Achievement obj)
+    private void AchievementsSuiteManager_OnAchievementCompleted(AchievementsSuite.Achievement achievement)
     {
         // The popup lists every completed achievement whose reward has not been taken, not only
         // the one just completed.
