@@ -16,7 +16,7 @@ public class UIAchievementCompletedParticleSystem : MonoBehaviour
         
         // Waits one start lifetime, long enough for a particle emitted at start to expire, then
         // stops the system and hides it.
-        OtherUtils.Instance.WaitForSeconds(Particle.startLifetime, HandleAction, true);
+        OtherUtils.Instance.WaitForSeconds(Particle.startLifetime, StopAndHide, true);
     }
 
     private void OnDisable()
@@ -26,7 +26,7 @@ public class UIAchievementCompletedParticleSystem : MonoBehaviour
         Particle.enableEmission = true;
     }
 
-    private void HandleAction()
+    private void StopAndHide()
     {
         Debug.Log("Partcile completed, setactive(false)");
 

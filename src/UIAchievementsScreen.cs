@@ -53,8 +53,8 @@ public class UIAchievementsScreen : SingletonNotPersistent<UIAchievementsScreen>
 
             var achievment = AchievementsSuiteManager.Achievements[j];
 
-            var obj = Singleton<ResourceManager>.Instance.UIAchievement.Spawn(ContentTr);
-            var uiAchievement = obj.GetComponent<UIAchievementBehaviour>();
+            var rowGo = Singleton<ResourceManager>.Instance.UIAchievement.Spawn(ContentTr);
+            var uiAchievement = rowGo.GetComponent<UIAchievementBehaviour>();
             // Resets the scale after spawning under the content parent, because parenting can
             // leave a non-unit scale.
             uiAchievement.transform.localScale = Vector3.one;

@@ -42,7 +42,7 @@ public class UIBoosterGameScreenBehaviour : MonoBehaviour
 
         _greyImage.DOFillAmount(0f, FillBack);
         var timeToFill = time - FadeTime;
-        FadeOut(() => { StartFillGreyImage(timeToFill, () => { FadeIn(); }); });
+        FadeIn(() => { StartFillGreyImage(timeToFill, () => { FadeOut(); }); });
     }
 
     public void Hide()
@@ -50,21 +50,21 @@ public class UIBoosterGameScreenBehaviour : MonoBehaviour
         _greyImage.DOKill();
         transform.DOKill();
         _canvasGroup.DOKill();
-        FadeIn();
+        FadeOut();
     }
 
     /// <summary>
-    /// Despite the name, this fades to invisible and resets the fill once it finishes.
+    /// Fades to invisible and resets the fill once it finishes.
     /// </summary>
-    private void FadeIn()
+    private void FadeOut()
     {
         _canvasGroup.DOFade(0f, FadeTime).OnComplete(() => { _greyImage.fillAmount = 0f; });
     }
 
     /// <summary>
-    /// Despite the name, this fades to visible before calling onComplete.
+    /// Fades to visible before calling onComplete.
     /// </summary>
-    private void FadeOut(System.Action onComplete)
+    private void FadeIn(System.Action onComplete)
     {
         _greyImage.fillAmount = 0f;
         _canvasGroup.DOFade(1f, FadeTime).OnComplete(() => { onComplete.Invoke(); });

@@ -99,7 +99,7 @@ public class UIBoosterShopBehaviour : MonoBehaviour
     {
         // Level 4 is treated as the cap: the buy button is hidden for good and FillPrice stops
         // refreshing the price.
-        if(_level >= 4)
+        if(_level >= Config.MaxBoosterLevel)
         {
             BuyButton.gameObject.SetActive(false);
         }
@@ -107,7 +107,7 @@ public class UIBoosterShopBehaviour : MonoBehaviour
 
     private void FillPrice()
     {
-        if(_level >= 4)
+        if(_level >= Config.MaxBoosterLevel)
         {
             return;
         }

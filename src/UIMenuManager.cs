@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using AchievementsSuite;
 using DevToDev;
 using UnityEngine;
@@ -36,7 +35,6 @@ public class UIMenuManager : MonoBehaviour
         {
             if (AchievementsSuiteManager.HasCompletedAchievements())
             {
-                List<Achievement> complAchievs = AchievementsSuiteManager.GetCompletedNotTakenAchievements();
                 Singleton<UIMain>.Instance.OpenPopup(UIMain.Popup.AchievementCompleted, new object[] { AchievementsSuiteManager.GetCompletedNotTakenAchievements() });
             }
         }, true);

@@ -10,21 +10,21 @@ public class UIStarAnimationEvent : MonoBehaviour
     
     private Animator _animator;
 
-    float _defTime;
+    float _defaultSpeed;
 
     private void Awake()
     {
         _animator = gameObject.GetComponent<Animator>();
 
         // The speed from the editor is saved so OnEnable can undo the fast-forward set by a click.
-        _defTime = _animator.speed;
+        _defaultSpeed = _animator.speed;
 
-        Debug.Log("Animation complete speed: " + _defTime);
+        Debug.Log("Animation complete speed: " + _defaultSpeed);
     }
 
     private void OnEnable()
     {
-        _animator.speed = _defTime;
+        _animator.speed = _defaultSpeed;
         ClickButton.onClick.AddListener(ScreenClick);
     }
 
